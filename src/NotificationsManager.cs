@@ -75,7 +75,7 @@ public class NotificationsManager : MonoBehaviour
 
         for (int i = 0; i < regExpFeature.Count; i++)
         {
-            if(regExpFeature[i].feature == MessageFeature.Link)
+            if(regExpFeature[i].feature == SpecialMessageFeature.Features.HyperLink)
             {
                 Button btn = notification.GetComponent<Button>();
                 btn.interactable = true;
