@@ -24,8 +24,19 @@ public class GameManager : MonoBehaviour
         }
     }
 
-    public PlayerInfo player01;
-    public PlayerInfo player02;
+    /// <summary>
+    /// Line effects write the tags of RenviTecGameManager's player and ignore their player
+    /// parameter, so both players share that PlayerInfo and the searches see what effects set.
+    /// </summary>
+    public PlayerInfo player01
+    {
+        get { return RenviTecGameManager.instance.player; }
+    }
+
+    public PlayerInfo player02
+    {
+        get { return RenviTecGameManager.instance.player; }
+    }
     public List<int> receivedPunchlines = new List<int>();
     public Punchline selectedPunchline;
     public bool end;
@@ -34,7 +45,7 @@ public class GameManager : MonoBehaviour
 
     public PlayerInfo currentPlayer
     {
-        get { return player01; }
+        get { return isFirstPlayerTurn() ? player01 : player02; }
     }
 
     public void switchTurn() { }
