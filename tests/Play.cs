@@ -1,0 +1,22 @@
+// Test helper: starts a scene as the start (example/) builds it, in a new empty world.
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Play
+{
+    /// <summary>Loads the scene with the start's words and options, in a fresh data folder.</summary>
+    public static void scene(string name, params string[] words)
+    {
+        Host.reset();
+        string data = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
+        Scenes.options = Options.parse(new[] { name, "--data", data }.Concat(words).ToArray());
+        Scenes.register();
+        SceneManager.LoadScene(name);
+        Host.frames(2);
+    }
+}
