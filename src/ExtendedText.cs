@@ -47,9 +47,8 @@ public class ExtendedText : Text
                 }
             }
 
-            // On the last line, endLineIdx is part.Length - 1, which is relative to the part and
-            // not to the text.
-            int endLineIdx = lineIdx < this._lines.Count - 1 ? this._lines[lineIdx + 1].startCharIdx - 1 : part.Length - 1;
+            // On the last line, the line ends with the text.
+            int endLineIdx = lineIdx < this._lines.Count - 1 ? this._lines[lineIdx + 1].startCharIdx - 1 : this.text.Length - 1;
 
             // -- if not last line AND ( char_idx_in_part(startLine) < part_endIdx ) -- If line is after the end of the world..
             if (lineIdx != this._lines.Count - 1)

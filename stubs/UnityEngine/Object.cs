@@ -605,7 +605,9 @@ namespace UnityEngine
             }
             if (type.IsDefined(typeof(SerializableAttribute), false))
             {
-                object copy = Activator.CreateInstance(type, true);
+                object copy = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
+                    ? Activator.CreateInstance(type, true)
+                    : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
                 copyFields(value, copy, type, map);
                 return copy;
             }
