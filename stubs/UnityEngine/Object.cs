@@ -170,6 +170,8 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
+            // A UI object's transform already is a RectTransform.
+            if (typeof(Transform).IsAssignableFrom(type)) return m_transform;
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
                 foreach (Type t in new[] { req.m_Type0, req.m_Type1 })
