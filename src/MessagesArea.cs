@@ -125,10 +125,11 @@ public class MessagesArea : MonoBehaviour
     public void addMessage(RectTransform message, TextUpdater.AnchorType anchor, Vector2 delta, bool stack,
                            List<SpecialMessageFeature> features, Action callback)
     {
-        // Queued messages are shown later by delayCoroutine, one at a time; only one coroutine
-        // runs per area.
+        // Queued messages are hidden, and shown later by delayCoroutine, one at a time; only one
+        // coroutine runs per area.
         if(stack)
         {
+            message.gameObject.SetActive(false);
             m_stack.Add(new MessageInfo(message, anchor, delta, features, callback));
             
             if(!m_waiting)
@@ -228,11 +229,12 @@ public class MessagesArea : MonoBehaviour
         {
             // The typing delay grows with text length; e.g. 40 characters at 0.05 s each gives 2
             // s.
-            int charNumber = m_stack[0].message.GetComponentInChildren<Text>().text.Length;
+            int charNumber = m_stack[0].message.GetComponentInChildren<Text>(true).text.Length;
             
             m_waitingFeedback.alpha = 1.0f;
             yield return new WaitForSeconds(RenviTecSettings.instance.secondPerCharacter * charNumber);
             
+            m_stack[0].message.gameObject.SetActive(true);
             addMessage(m_stack[0].message, m_stack[0].anchor, m_stack[0].delta, false, m_stack[0].features,
                        m_stack[0].callback);
             m_waitingFeedback.alpha = 0.0f;

@@ -77,11 +77,11 @@ public class RegexManager : MonoBehaviour
         // Strips the space inside guillemets, so "« word »" becomes "«word»".
         while (text.Contains("« ")) //\u00AB
         {
-            text = text.Remove(text.IndexOf("« "), 2);
+            text = text.Remove(text.IndexOf("« ") + 1, 1);
         }
         while (text.Contains(" »")) //\u00BB
         {
-            text = text.Remove(text.IndexOf(" »"), 2);
+            text = text.Remove(text.IndexOf(" »"), 1);
         }
 
         return text;

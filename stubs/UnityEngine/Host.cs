@@ -27,7 +27,22 @@ namespace UnityEngine
 
         static IEnumerable<GameObject> active()
         {
-            return GameObject.s_all.Where(go => go.activeInHierarchy).OrderBy(path, StringComparer.Ordinal);
+            return GameObject.s_all.Where(go => go.activeInHierarchy).OrderBy(sortKey, StringComparer.Ordinal);
+        }
+
+        /// <summary>
+        /// The path, each name numbered among its same-named siblings, so that each object's
+        /// children follow it.
+        /// </summary>
+        static string sortKey(GameObject go)
+        {
+            string k = string.Empty;
+            for (Transform t = go.transform; t != null; t = t.parent)
+            {
+                int same = t.parent == null ? 0 : t.parent.m_children.TakeWhile(s => s != t).Count(s => s.gameObject.name == t.gameObject.name);
+                k = t.gameObject.name + "\u0001" + same.ToString("D4") + "/" + k;
+            }
+            return k;
         }
 
         /// <summary>An object's path from its root, names joined by '/'.</summary>
@@ -40,14 +55,21 @@ namespace UnityEngine
 
         /// <summary>
         /// Active objects answering to a name: their own name, the end of their path, or the text
-        /// of their label. "NAME#K" takes the K-th of them (1 is the first).
+        /// of their label; the visible ones only, when some are. "NAME#K" takes the K-th of them
+        /// (1 is the first).
         /// </summary>
         public static T find<T>(string name) where T : Component
+        {
+            return find(name, go => go.GetComponent<T>()) as T;
+        }
+
+        static Component find(string name, Func<GameObject, Component> pick)
         {
             int index = 1;
             int hash = name.LastIndexOf('#');
             if (hash > 0 && int.TryParse(name.Substring(hash + 1), out index)) name = name.Substring(0, hash);
-            List<T> found = active().Select(go => go.GetComponent<T>()).Where(c => c != null && matches(c.gameObject, name)).ToList();
+            List<Component> found = active().Select(pick).Where(c => c != null && matches(c.gameObject, name)).ToList();
+            if (found.Any(c => visible(c.gameObject))) found = found.Where(c => visible(c.gameObject)).ToList();
             return index >= 1 && index <= found.Count ? found[index - 1] : null;
         }
 
@@ -58,10 +80,14 @@ namespace UnityEngine
             return label != null && label.text == name;
         }
 
-        /// <summary>A click: a button, an event trigger, or an input field (which takes the focus).</summary>
+        /// <summary>
+        /// A click on what answers to the name, in screen order: a button, an event trigger, or an
+        /// input field (which takes the focus).
+        /// </summary>
         public static bool click(string name)
         {
-            Button button = find<Button>(name);
+            Component target = find(name, go => (Component)go.GetComponent<Button>() ?? (Component)go.GetComponent<EventTrigger>() ?? go.GetComponent<InputField>());
+            Button button = target as Button;
             if (button != null)
             {
                 if (!button.IsInteractable()) return false;
@@ -69,14 +95,14 @@ namespace UnityEngine
                 frames(1);
                 return true;
             }
-            EventTrigger trigger = find<EventTrigger>(name);
+            EventTrigger trigger = target as EventTrigger;
             if (trigger != null)
             {
                 trigger.OnPointerClick(new PointerEventData());
                 frames(1);
                 return true;
             }
-            InputField field = find<InputField>(name);
+            InputField field = target as InputField;
             if (field == null) return false;
             field.Select();
             return true;
@@ -138,8 +164,22 @@ namespace UnityEngine
             return true;
         }
 
+        static Rect worldRect(Transform t)
+        {
+            Rect r = ((RectTransform)t).rect;
+            Vector3 p = t.position;
+            return new Rect(p.x + r.x, p.y + r.y, r.width, r.height);
+        }
+
         static bool visible(GameObject go)
         {
+            Rect own = worldRect(go.transform);
+            for (Transform t = go.transform.parent; t != null; t = t.parent)
+            {
+                if (t.GetComponent<RectMask2D>() == null) continue;
+                Rect mask = worldRect(t);
+                if (own.xMax <= mask.xMin || own.xMin >= mask.xMax || own.yMax <= mask.yMin || own.yMin >= mask.yMax) return false;
+            }
             for (Transform t = go.transform; t != null; t = t.parent)
             {
                 CanvasGroup g = t.GetComponent<CanvasGroup>();
@@ -178,8 +218,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// One typed command: type [FIELD:] TEXT, click NAME, set NAME VALUE, swipe DIR,
-        /// scroll NAME DELTA, wait SECONDS, screen. Returns false for quit.
+        /// One typed command: type [FIELD:] TEXT ("type FIELD:" empties it), click NAME,
+        /// set NAME VALUE, swipe DIR, scroll NAME DELTA, wait SECONDS, screen. Returns false for quit.
         /// </summary>
         public static bool command(string line)
         {
@@ -205,9 +245,9 @@ namespace UnityEngine
                     ok = click(rest);
                     break;
                 case "type":
-                    int colon = rest.IndexOf(": ", StringComparison.Ordinal);
+                    int colon = (rest + " ").IndexOf(": ", StringComparison.Ordinal);
                     ok = colon > 0 && find<InputField>(rest.Substring(0, colon)) != null
-                        ? type(rest.Substring(0, colon), rest.Substring(colon + 2))
+                        ? type(rest.Substring(0, colon), rest.Substring(Math.Min(colon + 2, rest.Length)))
                         : type(null, rest);
                     break;
                 case "set":

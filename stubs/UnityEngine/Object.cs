@@ -245,6 +245,8 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
+            // As in the engine, messages are not sent to inactive objects.
+            if (!activeInHierarchy) return;
             bool received = false;
             foreach (Component c in m_components.ToArray())
             {

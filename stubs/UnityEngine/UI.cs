@@ -127,6 +127,9 @@ namespace UnityEngine.UI
 
     public class MaskableGraphic : Graphic { }
 
+    /// <summary>Clips its children to its rect: the host does not show what lies wholly outside it.</summary>
+    public class RectMask2D : UIBehaviour { }
+
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
     public class Text : MaskableGraphic
