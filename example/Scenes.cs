@@ -8,5 +8,6 @@ public static partial class Scenes
     public static void register()
     {
         SceneManager.registerScene("chat", ChatScene.build);
+        SceneManager.registerScene("flow", FlowScene.build);
     }
 }

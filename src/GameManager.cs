@@ -3,10 +3,20 @@ using UnityEngine;
 using UnityEngine.Events;
 
 /// <summary>
-/// Hub of the choice game (declared for the build; its behaviour comes with the choice scene).
+/// Hub of the choice game: it loads the lines, has ButtonsManager offer each turn for its mode,
+/// plays the selected line into the feed and passes the turn. Only a GameManager given a mode by
+/// its scene starts a game.
 /// </summary>
 public class GameManager : MonoBehaviour
 {
+    public enum Mode
+    {
+        None,
+        Offline,
+        Solo,
+        Online
+    }
+
     private static GameManager _instance;
 
     public static GameManager instance
@@ -23,6 +33,13 @@ public class GameManager : MonoBehaviour
             return _instance;
         }
     }
+
+    /// <summary>
+    /// Set by the choice scene. A GameManager made on demand (the chat scene asks for the players)
+    /// keeps None and starts nothing. ValuesManager.debugMode takes over any mode.
+    /// </summary>
+    [SerializeField]
+    private Mode _mode = Mode.None;
 
     /// <summary>
     /// Line effects write the tags of RenviTecGameManager's player and ignore their player
@@ -42,19 +59,182 @@ public class GameManager : MonoBehaviour
     public bool end;
     public bool onlyNeutralsLeft;
     public UnityEvent onEndRetrieving = new UnityEvent();
+    /// <summary>
+    /// Whose turn it is; a loaded checkpoint sets it back.
+    /// </summary>
+    [HideInInspector]
+    public bool firstPlayerTurn = true;
+
+    /// <summary>
+    /// Set by goTo while a line plays: the next turn is the new file's first.
+    /// </summary>
+    private bool _newFile;
 
     public PlayerInfo currentPlayer
     {
         get { return isFirstPlayerTurn() ? player01 : player02; }
     }
 
-    public void switchTurn() { }
-    public void otherPlayerTurn() { }
-    public void interruption() { }
-    public void launchEnd() { }
-    public void goTo(string file) { }
-    public bool isFirstPlayer() { return true; }
-    public bool isFirstPlayerTurn() { return true; }
-    public bool isThisPlayerTurn() { return true; }
-    public bool isLastReceivedPunchline() { return false; }
+    void Awake()
+    {
+        if (_instance == null)
+        {
+            _instance = this;
+        }
+        else if (_instance != this)
+        {
+            DestroyImmediate(this);
+            return;
+        }
+    }
+
+    /// <summary>
+    /// The lines are settings' current file: fileToLoad, which the loaders read, is set from it.
+    /// </summary>
+    void Start()
+    {
+        if (_mode == Mode.None)
+        {
+            return;
+        }
+        ValuesManager.instance.settings.fileToLoad = ValuesManager.instance.settings.currentFile;
+        SearchEngine.instance.loadPunchlines();
+        CodedWordsManager.instance.loadWords();
+        ButtonsManager.instance.createButtons();
+        nextUpdate(true, Delayer.Mode.Time, 0f);
+    }
+
+    /// <summary>
+    /// Plays the selected line into the feed with its effects. Its pacing is read before the turn
+    /// passes: a line of this player's own comes with no wait. Then the turn passes unless the line
+    /// forbids it or Simulation finds the same player chooses next, the end of turn's checkpoints
+    /// are handled, and the next turn is queued on the Delayer.
+    /// </summary>
+    public void switchTurn()
+    {
+        Punchline punchline = selectedPunchline;
+        _newFile = false;
+        punchline.read(null);
+        float delay;
+        Delayer.Mode mode = punchline.getDelayerMode(out delay);
+        if (_newFile)
+        {
+            firstPlayerTurn = true;
+        }
+        else if (!punchline.hasDontSwitchPlayersEffect() && Simulation.instance.isSwitchPlayerRequired(punchline))
+        {
+            firstPlayerTurn = !firstPlayerTurn;
+        }
+        PlayerData.instance.endOfTurn();
+        endReceived();
+        nextUpdate(_newFile, mode, delay);
+    }
+
+    /// <summary>
+    /// A received line is played once. After the last one of a replay (retrieving), the feed is
+    /// resized and placed once, and onEndRetrieving lets the kept background and character show.
+    /// </summary>
+    private void endReceived()
+    {
+        if (receivedPunchlines.Count == 0)
+        {
+            return;
+        }
+        receivedPunchlines.RemoveAt(0);
+        if (receivedPunchlines.Count > 0 || !ValuesManager.instance.retrieving)
+        {
+            return;
+        }
+        ValuesManager.instance.retrieving = false;
+        TextUpdater.instance.resizeAndReplaceScrollRect();
+        onEndRetrieving.Invoke();
+    }
+
+    private void nextUpdate(bool first, Delayer.Mode mode, float delay)
+    {
+        Delayer.instance.addMethodToWaitList<ButtonsManager>(ButtonsManager.instance, updateMethod(first), null, mode, delay);
+    }
+
+    /// <summary>
+    /// The ButtonsManager method offering the first or the next turn in this mode.
+    /// </summary>
+    private string updateMethod(bool first)
+    {
+        if (ValuesManager.instance.debugMode)
+        {
+            return first ? "firstDebugModeUpdate" : "debugModeUpdate";
+        }
+        switch (_mode)
+        {
+            case Mode.Solo:
+                return first ? "firstSoloUpdate" : "soloUpdate";
+            case Mode.Online:
+                return first ? "firstOnlineUpdate" : "onlineUpdate";
+            default:
+                return first ? "firstOfflineUpdate" : "offlineUpdate";
+        }
+    }
+
+    public void otherPlayerTurn()
+    {
+        TextUpdater.instance.activateOtherPlayerTurnFeedback(true);
+    }
+
+    public void interruption()
+    {
+        launchEnd();
+    }
+
+    public void launchEnd()
+    {
+        if (end)
+        {
+            return;
+        }
+        end = true;
+        ButtonsManager.instance.deactivateButtons();
+        EventsManager.instance.launchEnd();
+        TextUpdater.instance.activateResetButton();
+    }
+
+    /// <summary>
+    /// Called by a GoTo effect while its line plays: the game goes on from the Start lines of
+    /// Lines/file, the first player choosing.
+    /// </summary>
+    public void goTo(string file)
+    {
+        ValuesManager.instance.settings.fileToLoad = file;
+        SearchEngine.instance.loadPunchlines();
+        _newFile = true;
+    }
+
+    public bool isFirstPlayer()
+    {
+        return ValuesManager.instance.isPlayer01();
+    }
+
+    public bool isFirstPlayerTurn()
+    {
+        return firstPlayerTurn;
+    }
+
+    /// <summary>
+    /// In solo and debug the one player plays both sides.
+    /// </summary>
+    public bool isThisPlayerTurn()
+    {
+        if (_mode == Mode.Solo || ValuesManager.instance.debugMode)
+        {
+            return true;
+        }
+        return isFirstPlayer() == isFirstPlayerTurn();
+    }
+
+    /// <summary>
+    /// True while the last of the received lines plays.
+    /// </summary>
+    public bool isLastReceivedPunchline()
+    {
+        return receivedPunchlines.Count == 1;
+    }
 }

@@ -128,6 +128,8 @@ public class MessageCreator : MonoBehaviour
         {
             background = message.AddComponent<Image>();
         }
+        // A pooled message may have shown a picture before.
+        background.sprite = null;
         background.color = type.background;
 
         ExtendedText textUI = message.GetComponentInChildren<ExtendedText>(true);

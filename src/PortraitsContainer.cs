@@ -1,11 +1,15 @@
 using UnityEngine;
 
 /// <summary>
-/// Portraits by name (declared for the build; its behaviour comes with the choice scene).
+/// Portraits by name: the sprites of a Resources folder, loaded once when first asked for.
 /// </summary>
 public class PortraitsContainer : MonoBehaviour
 {
     private static PortraitsContainer _instance;
+
+    public string folder = "Characters/ILLUS_Atlas";
+
+    private Sprite[] _sprites;
 
     public static PortraitsContainer instance
     {
@@ -22,8 +26,22 @@ public class PortraitsContainer : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Null when no portrait has this name.
+    /// </summary>
     public Sprite getSprite(string name)
     {
+        if (_sprites == null)
+        {
+            _sprites = Resources.LoadAll<Sprite>(folder);
+        }
+        for (int i = 0; i < _sprites.Length; i++)
+        {
+            if (_sprites[i].name == name)
+            {
+                return _sprites[i];
+            }
+        }
         return null;
     }
 }

@@ -15,6 +15,15 @@ public class Punchline
 	/// line being played.
 	/// </summary>
 	private static Punchline _currentPunchline;
+	/// <summary>
+	/// Set by read(): a line read with no chat thread goes to the choice feed, and so do the
+	/// messages and pictures its effects add.
+	/// </summary>
+	private static bool _inFeed;
+	/// <summary>
+	/// Index of the effect being played, in _methods and _parameters.
+	/// </summary>
+	private static int _effectIndex;
 	private string _text;
 	private string[] _tags;
 	private Counter[] _counters;
@@ -442,10 +451,14 @@ public class Punchline
 		ratio = float.Parse(_parameters[index][1].ToString());
 	}
 
+	/// <summary>
+	/// Reads the line into a chat thread, or into the choice feed (TextUpdater) when area is null.
+	/// </summary>
 	public void read(MessagesArea area)
 	{
 		// Must be set before any effect runs, because OnlyOneTime reads it.
 		_currentPunchline = this;
+		_inFeed = area == null;
 		if (!_isNeutral)
 		{
 			TagsDelayer.instance.update();
@@ -453,8 +466,8 @@ public class Punchline
 		createMessage(area);
 		playClassicEffects();
 		// Delayed effects normally run from the message-shown callback. With no text, that
-		// callback cannot be relied on, so they are played right away.
-		if (string.IsNullOrEmpty(text))
+		// callback cannot be relied on, and the feed has none, so they are played right away.
+		if (string.IsNullOrEmpty(text) || _inFeed)
 		{
 			playDelayedEffects();
 		}
@@ -462,6 +475,12 @@ public class Punchline
 
 	private void createMessage(MessagesArea area)
 	{
+		// The feed keeps the line's ID, from which a hidden chunk rebuilds the message.
+		if (_inFeed)
+		{
+			TextUpdater.instance.addNewMessage(text, _tilesType, true, _isNeutral, SearchEngine.instance.getPunchlineID(this).ToString());
+			return;
+		}
 		// playDelayedEffects is passed as the callback, so visual and sound effects wait until the
 		// message is shown.
 		RenviTecTextUpdater.instance.addMessage(area, text, _tilesType, RenviTecTextUpdater.From.PNJ, new System.Action(playDelayedEffects));
@@ -481,6 +500,7 @@ public class Punchline
 			}
 			if (!mustBeDelayed(_methods[i].Name))
 			{
+				_effectIndex = i;
 				_methods[i].Invoke(null, _parameters[i]);
 			}
 		}
@@ -500,6 +520,7 @@ public class Punchline
 			}
 			if (mustBeDelayed(_methods[i].Name))
 			{
+				_effectIndex = i;
 				_methods[i].Invoke(null, _parameters[i]);
 			}
 		}
@@ -669,7 +690,14 @@ public class Punchline
 		{
 			return;
 		}
-		RenviTecTextUpdater.instance.addMessage(text, tilesType, RenviTecTextUpdater.From.PNJ, null);
+		if (_inFeed)
+		{
+			TextUpdater.instance.addNewMessage(text, tilesType, false, true, effectID());
+		}
+		else
+		{
+			RenviTecTextUpdater.instance.addMessage(text, tilesType, RenviTecTextUpdater.From.PNJ, null);
+		}
 		_lastEffect = "AddNeutralMessage";
 	}
 
@@ -714,8 +742,16 @@ public class Punchline
 		PlaneFader.instance.fadeInOut(1f / (duration * 0.5f), new Color(float.Parse(channels[0]), float.Parse(channels[1]), float.Parse(channels[2]), float.Parse(channels[3])), new System.Action(Delayer.instance.restart), false);
 	}
 
+	/// <summary>
+	/// Adds Pictures/pictureName to the feed, ratio times its width.
+	/// </summary>
 	public static void AddPicture(string pictureName, float ratio, string playerToAffect)
 	{
+		if (!AffectThisPlayer(playerToAffect))
+		{
+			return;
+		}
+		TextUpdater.instance.addNewPicture(Resources.Load<Sprite>("Pictures/" + pictureName), ratio, effectID());
 	}
 
 	public static void LaunchSound(string soundName, float volume, string playerToAffect)
@@ -830,6 +866,15 @@ public class Punchline
 	public static void ContactMessage(string name, string text)
 	{
 		RenviTecTextUpdater.instance.addMessage(ContactsManager.instance.getContact(name).messagesArea, text, "Contact", RenviTecTextUpdater.From.PNJ, null);
+	}
+
+	/// <summary>
+	/// "ID-INDEX" of the effect being played: the feed keeps what an effect adds by this id, which
+	/// getTextFromNeutralMessage and getSpriteFomAddPictureEffect read back.
+	/// </summary>
+	private static string effectID()
+	{
+		return SearchEngine.instance.getPunchlineID(_currentPunchline) + "-" + _effectIndex;
 	}
 
 	/// <summary>

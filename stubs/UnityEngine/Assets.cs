@@ -247,8 +247,12 @@ namespace UnityEngine
     {
         public static readonly List<string> played = new List<string>();
         public float volume = 1f;
+        public AudioClip clip;
+        public bool loop;
 
         /// <summary>No sound device: the clip's name is printed and remembered.</summary>
+        public void Play() { PlayOneShot(clip, volume); }
+
         public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, volume); }
 
         public void PlayOneShot(AudioClip clip, float volumeScale)
