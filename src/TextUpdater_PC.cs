@@ -104,7 +104,9 @@ public class TextUpdater_PC : TextUpdater
         AnchorType type;
         // The creator may return a different object. The field is reassigned so later calls use
         // the current one.
-        _message = _creator.createMessageOfType(_message.gameObject, null, "message", data.tilesType, data.text, out offset, out type);
+        // The markup is treated as the mobile feed's chunks treat it.
+        string text = RegexManager.instance.regularExpressionTreatment(data.text, ref _featuresToAdd);
+        _message = _creator.createMessageOfType(_message.gameObject, null, "message", data.tilesType, text, out offset, out type);
         _message.anchoredPosition3D = Vector3.up * ValuesManager.instance.settings.distanceBetweenMessagesAndButtons;
 
         FlowMessage.lastMessage.setupData(data.punchlineID, data.tilesType, data.isPunchline, data.isNeutral, false, _creator);
