@@ -8,5 +8,7 @@ public static partial class Scenes
     public static void register()
     {
         SceneManager.registerScene("chat", ChatScene.build);
+        SceneManager.registerScene("menu", MenuScene.build);
+        SceneManager.registerScene(MenuScene.onlineScene, MenuScene.onlinePlaceholder);
     }
 }

@@ -1,7 +1,8 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Scene switching (declared for the build; its behaviour comes with the online scene).
+/// Scene-persistent singleton switching scenes.
 /// </summary>
 public class ApplicationManager : MonoBehaviour
 {
@@ -22,7 +23,26 @@ public class ApplicationManager : MonoBehaviour
         }
     }
 
+    void Awake()
+    {
+        if (_instance == null)
+        {
+            _instance = this;
+        }
+        else
+        {
+            DestroyImmediate(gameObject);
+            return;
+        }
+
+        DontDestroyOnLoad(gameObject);
+    }
+
+    /// <summary>
+    /// Loads the scene of that name (at the end of the frame).
+    /// </summary>
     public void switchScene(string name)
     {
+        SceneManager.LoadScene(name);
     }
 }

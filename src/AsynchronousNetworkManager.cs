@@ -509,6 +509,8 @@ public class AsynchronousNetworkManager : MonoBehaviour
                 int.TryParse(responseParts[1], out _roomID);
                 bool.TryParse(responseParts[2], out _isFirstPlayer);
                 int.TryParse(responseParts[3], out _seed);
+                // Saved so that a restarted client can resume this room.
+                NetworkDataManager.instance.save();
                 // The first player sends first and the other waits for input.
                 if(_isFirstPlayer)
                 {

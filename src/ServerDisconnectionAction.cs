@@ -8,21 +8,26 @@ public class ServerDisconnectionAction : NetworkAction
     #region Methods
 
     /// <summary>
-    /// Closes the current room, if any.
+    /// Closes the current room, if any, then removes the player from the server.
     /// </summary>
     public override void execute()
     {
         base.execute();
 
-        // With no room, there is nothing to close, so success is reported at once.
+        // With no room, there is nothing to close, so the player is removed at once.
         if(AsynchronousNetworkManager.instance.roomID == -1)
         {
-            onSuccess.Invoke();
+            removePlayer();
         }
         else
         {
-            AsynchronousNetworkManager.instance.closeRoom(onSuccess.Invoke, onFailure.Invoke);
+            AsynchronousNetworkManager.instance.closeRoom(removePlayer, onFailure.Invoke);
         }
+    }
+
+    private void removePlayer()
+    {
+        AsynchronousNetworkManager.instance.removePlayerFromDataBase(onSuccess.Invoke, onFailure.Invoke);
     }
 
     #endregion

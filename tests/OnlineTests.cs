@@ -1,0 +1,175 @@
+// The menu's online jobs (N1, N2, N5) and the server stand-in's rules, against the built
+// stubs/GameServer started on 127.0.0.1 at a free port for each test.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class OnlineTests : IDisposable
+{
+    readonly Process _server;
+    readonly string _url;
+    readonly HttpClient _http = new HttpClient();
+
+    public OnlineTests()
+    {
+        _url = "http://127.0.0.1:" + freePort() + "/";
+        ProcessStartInfo start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
+        {
+            RedirectStandardOutput = true,
+            UseShellExecute = false,
+        };
+        start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "GameServer.dll"));
+        start.ArgumentList.Add(new Uri(_url).Port.ToString());
+        _server = Process.Start(start);
+        ManualResetEventSlim listening = new ManualResetEventSlim();
+        _server.OutputDataReceived += (s, e) => { if (e.Data != null && e.Data.Contains("listening")) listening.Set(); };
+        _server.BeginOutputReadLine();
+        Assert.True(listening.Wait(TimeSpan.FromSeconds(30)), "the server did not start");
+    }
+
+    public void Dispose()
+    {
+        _server.Kill();
+        _server.WaitForExit();
+        Host.reset();
+    }
+
+    static int freePort()
+    {
+        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
+
+    /// <summary>A request to the server as another client makes it: GET, or POST with fields name, value, ...</summary>
+    string call(string route, params string[] fields)
+    {
+        string url = _url + "v-1-0-0/" + route;
+        if (fields.Length == 0)
+            return _http.GetStringAsync(url).Result;
+        List<KeyValuePair<string, string>> form = new List<KeyValuePair<string, string>>();
+        for (int i = 0; i < fields.Length; i += 2)
+            form.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1]));
+        return _http.PostAsync(url, new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;
+    }
+
+    static void click(string name)
+    {
+        Assert.True(Host.click(name), "no " + name);
+        Host.wait(1f);
+    }
+
+    static string message { get { return Host.find<Text>("Message").text; } }
+
+    static string saved(string file) { return File.ReadAllText(Path.Combine(Application.persistentDataPath, file)); }
+
+    /// <summary>The menu client connects and waits; a partner entered first; the client finds it.</summary>
+    string pair()
+    {
+        Play.scene("menu", "--server", _url);
+        click("Connect");
+        string partner = call("addnewplayer", "pseudo", "other");
+        call("enterwaitingroom/" + partner, "file_version", ValuesManager.instance.settings.fileToLoad ?? "");
+        click("EnterWaitingRoom");
+        click("FindPartner");
+        return partner;
+    }
+
+    [Fact]
+    public void OnlineConnectRegistersThenFindsTheSavedPlayerAndReportsNoServer()
+    {
+        Play.scene("menu", "--server", _url);
+        click("Connect");
+        Assert.Equal("Connected", message);
+        Assert.Equal("-1|1|False|0", saved("networkData.dat"));
+        Assert.Equal(_url, saved("server.dat"));
+
+        string data = Application.persistentDataPath;
+        Play.scene("menu", "--server", _url);
+        Application.persistentDataPath = data;
+        click("Connect");
+        Assert.Equal("Connected", message);
+        Assert.Equal(1, AsynchronousNetworkManager.instance.playerID);
+        Assert.Equal("2", call("addnewplayer", "pseudo", "other"));
+
+        Play.scene("menu", "--server", "http://127.0.0.1:" + freePort() + "/");
+        click("Connect");
+        Assert.Equal("Connection failed", message);
+        Assert.NotNull(Host.find<Button>("Connect"));
+        Assert.Null(Host.find<Button>("EnterWaitingRoom"));
+    }
+
+    [Fact]
+    public void OnlineWaitingRoomExitsThenPairsAndSwitchesToTheOnlineScene()
+    {
+        Play.scene("menu", "--server", _url);
+        click("Connect");
+        click("EnterWaitingRoom");
+        click("ExitWaitingRoom");
+        Assert.Equal("Left the waiting room", message);
+        string partner = call("addnewplayer", "pseudo", "other");
+        call("enterwaitingroom/" + partner, "file_version", ValuesManager.instance.settings.fileToLoad ?? "");
+        Assert.Equal("false", call("findpartner/" + partner));
+
+        click("EnterWaitingRoom");
+        click("FindPartner");
+
+        AsynchronousNetworkManager network = AsynchronousNetworkManager.instance;
+        Assert.Equal(MenuScene.onlineScene, SceneManager.activeSceneName);
+        Assert.Equal("true|" + network.roomID + "|true|" + network.seed, call("findpartner/" + partner));
+        Assert.False(network.isFirstPlayer);
+        Assert.Equal(NetworkState.Receiver, network.state);
+        Assert.Equal(network.roomID + "|1|False|" + network.seed, saved("networkData.dat"));
+    }
+
+    [Fact]
+    public void OnlineDisconnectClosesTheRoomAndRemovesThePlayer()
+    {
+        string partner = pair();
+        int room = AsynchronousNetworkManager.instance.roomID;
+        Assert.True(room > 0);
+
+        click("Disconnect");
+
+        Assert.Equal("menu", SceneManager.activeSceneName);
+        Assert.Equal("none|true", call("receive/" + room, "playerID", partner));
+        Assert.Equal("false", call("findExistingPlayer/1"));
+        Assert.StartsWith("-1|1|", saved("networkData.dat"));
+    }
+
+    [Fact]
+    public void OnlineServerPairsOnlySameFileVersionAndNeverGivesAPlayerItsOwnMoves()
+    {
+        string a = call("addnewplayer", "pseudo", "a"), b = call("addnewplayer", "pseudo", "b"), c = call("addnewplayer", "pseudo", "c");
+        call("enterwaitingroom/" + a, "file_version", "Test");
+        call("enterwaitingroom/" + b, "file_version", "Suite");
+        Assert.Equal("false", call("findpartner/" + a));
+        call("enterwaitingroom/" + c, "file_version", "Test");
+        string[] found = call("findpartner/" + c).Split('|');
+        Assert.Equal(new[] { "true", "false" }, new[] { found[0], found[2] });
+        Assert.Equal("false", call("findpartner/" + b));
+        string room = found[1];
+
+        call("send/" + room, "playerID", a, "punchline", "3");
+        Assert.Equal("none|false", call("receive/" + room, "playerID", a));
+        Assert.Equal("3|false", call("receive/" + room, "playerID", c));
+        Assert.Equal("none|false", call("receive/" + room, "playerID", c));
+        Assert.Equal("3", call("retrieve/" + room, "playerID", c));
+
+        call("close/" + room);
+        Assert.Equal("none|true", call("receive/" + room, "playerID", c));
+        call("close/" + room);
+        Assert.Equal("end", call("receive/" + room, "playerID", c));
+    }
+}
