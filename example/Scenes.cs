@@ -9,5 +9,7 @@ public static partial class Scenes
     {
         SceneManager.registerScene("chat", ChatScene.build);
         SceneManager.registerScene("flow", FlowScene.build);
+        SceneManager.registerScene("menu", MenuScene.build);
+        SceneManager.registerScene(MenuScene.onlineScene, MenuScene.onlinePlaceholder);
     }
 }
