@@ -76,7 +76,7 @@ public class GameCenterManager : SocialCenterManager
 		{
 			return;
 		}
-		// The entry is dropped only when no loaded achievement has its id.
-		_achievements.Remove(name);
+		// Only an achievement with no loaded entry of its id is handed on to be reported.
+		base.onCompleteSuccess(name);
 	}
 }
