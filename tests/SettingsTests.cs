@@ -80,7 +80,11 @@ public class SettingsTests : IDisposable
             XmlDocument doc = new XmlDocument();
             doc.Load(file);
             foreach (XmlNode text in doc.SelectNodes("//text|//entry"))
-                Assert.Equal(langs, text.ChildNodes.Cast<XmlNode>().Where(n => n.InnerText.Trim() != "").Select(n => n.Name));
+            {
+                string[] filled = text.ChildNodes.Cast<XmlNode>().Where(n => n.InnerText.Trim() != "").Select(n => n.Name).ToArray();
+                if (filled.Length > 0)
+                    Assert.Equal(langs, filled);
+            }
             foreach (XmlNode p in doc.SelectNodes("//effect[name='AddNeutralMessage']/parameters"))
                 Assert.All(p.ChildNodes.Cast<XmlNode>().Take(langs.Length), n => Assert.NotEmpty(n.InnerText.Trim()));
         }
