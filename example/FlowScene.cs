@@ -1,8 +1,9 @@
-// The choice scene's objects, as the scene holds them: `flow offline|solo|debug [pc]`. Background
-// and character images, the feed (mobile chunks, or the pc message with `pc`) with the choice
-// buttons, its reset button and feedbacks, the delayer input, the fader, the popup, the managers
-// and the prefabs they instantiate. Roots are built inactive and woken at the end, as a loaded scene
-// wakes once every serialized field is set.
+// The choice scene's objects, as the scene holds them: `flow offline|solo|debug [pc]`, and the online
+// scene the menu switches to. Background and character images, the feed (mobile chunks, or the pc
+// message with `pc`) with the choice buttons, its reset button and feedbacks, the delayer input, the
+// fader, the popup, the managers and the prefabs they instantiate; online, the network receiver and
+// the quit button. Roots are built inactive and woken at the end, as a loaded scene wakes once every
+// serialized field is set.
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -11,17 +12,22 @@ public static class FlowScene
 {
     public static void build()
     {
-        Options o = Scenes.options;
-        ValuesManagerSettings settings = ScriptableObject.CreateInstance<ValuesManagerSettings>();
-        settings.buttonPrefab = gameButton();
-        settings.messagesPerChunk = 4;
+        build(Scenes.options.has("solo") ? GameManager.Mode.Solo : GameManager.Mode.Offline);
+    }
 
-        // Kept from the menu: the values, with the menu's debug choice.
+    public static void build(GameManager.Mode mode)
+    {
+        Options o = Scenes.options;
+
+        // Kept from the menu: the values, with the menu's debug choice unless the start asks for debug.
         GameObject values = new GameObject("ValuesManager");
         values.SetActive(false);
-        values.AddComponent<ValuesManager>().settings = settings;
+        values.AddComponent<ValuesManager>().settings = Scenes.settings;
         values.SetActive(true);
-        ValuesManager.instance.debugMode = o.has("debug");
+        if (o.has("debug"))
+        {
+            ValuesManager.instance.debugMode = true;
+        }
 
         GameObject canvas = Build.canvas("Canvas", 1000f, 1600f);
         canvas.SetActive(false);
@@ -95,11 +101,34 @@ public static class FlowScene
         popup.yesButton = Build.button("yes", popup.panel.transform, string.Empty);
         popup.noButton = Build.button("no", popup.panel.transform, string.Empty);
 
+        // Offline, "Recommencer" starts the scene again. Online, it leaves the ended game as quitting
+        // does (the room closed, the player removed), back to the menu; quitting asks first.
+        Button resetButton = reset.GetComponent<Button>();
+        if (mode == GameManager.Mode.Online)
+        {
+            Button quit = Build.button("quit", c, "Quitter", 200f, 60f);
+            ((RectTransform)quit.transform).anchoredPosition = new Vector2(800f, 0f);
+            QuitOnlineAction quitting = quit.gameObject.AddComponent<QuitOnlineAction>();
+            ServerDisconnectionAction disconnection = quit.gameObject.AddComponent<ServerDisconnectionAction>();
+            quit.onClick.addPersistentListener(quitting, "execute");
+            quitting.onExecute.addPersistentListener(disconnection, "execute");
+            disconnection.onSuccess.addPersistentListener(ApplicationManager.instance, "switchScene", "menu");
+            resetButton.onClick.addPersistentListener(disconnection, "execute");
+        }
+        else
+        {
+            resetButton.onClick.addPersistentListener(ApplicationManager.instance, "switchScene", "flow");
+        }
+
         GameObject managers = new GameObject("managers");
         managers.SetActive(false);
         Transform m = managers.transform;
         GameManager game = Build.obj("GameManager", m, typeof(GameManager)).GetComponent<GameManager>();
-        Build.set(game, "_mode", o.has("solo") ? GameManager.Mode.Solo : GameManager.Mode.Offline);
+        Build.set(game, "_mode", mode);
+        if (mode == GameManager.Mode.Online)
+        {
+            Build.obj("NetworkReceiver", m, typeof(NetworkReceiver));
+        }
         Delayer delayer = Build.obj("Delayer", m, typeof(Delayer)).GetComponent<Delayer>();
         foreach (System.Type t in new[] { typeof(SearchEngine), typeof(Simulation), typeof(CountersManager), typeof(TagsDelayer), typeof(CodedWordsManager), typeof(PlayerData), typeof(MessageCreator), typeof(RegexManager), typeof(SoundsManager), typeof(PortraitsContainer), typeof(EventSystem) })
         {
@@ -145,7 +174,7 @@ public static class FlowScene
     }
 
     /// <summary>A choice button: its label, and the portrait of whom the line is addressed to.</summary>
-    static GameObject gameButton()
+    public static GameObject gameButton()
     {
         GameObject prefab = Resources.newPrefab("Prefabs/InGame/GameButton");
         Build.rect(prefab, new Vector2(0.5f, 1f), new Vector2(0.5f, 1f), new Vector2(0.5f, 1f), new Vector2(900f, 100f), Vector2.zero);

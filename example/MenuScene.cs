@@ -1,6 +1,5 @@
 // The menu scene's objects, as the scene holds them: the managers, the server choice and the
 // buttons of the online actions, their events wired as the Inspector would.
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -21,7 +20,7 @@ public static partial class MenuScene
         GameObject manager = Build.obj("[VALUES_MANAGER]", null);
         manager.SetActive(false);
         ValuesManager values = manager.AddComponent<ValuesManager>();
-        Build.set(values, "settings", ScriptableObject.CreateInstance<ValuesManagerSettings>());
+        Build.set(values, "settings", Scenes.settings);
         values.serverURL = server;
         manager.SetActive(true);
         Build.obj("[NETWORK_MANAGER]", null, typeof(AsynchronousNetworkManager));
@@ -106,24 +105,5 @@ public static partial class MenuScene
         {
             e.addPersistentListener(b.gameObject, "SetActive", false);
         }
-    }
-
-    /// <summary>
-    /// Stands for the online scene until it is built on the choice scene: it shows the network
-    /// managers' state, kept from the menu, and a disconnect button back to the menu.
-    /// </summary>
-    public static void onlinePlaceholder()
-    {
-        AsynchronousNetworkManager network = AsynchronousNetworkManager.instance;
-        string state = "player " + network.playerID + ", room " + network.roomID + ", first " + network.isFirstPlayer
-            + ", seed " + network.seed + ", " + network.state + (ValuesManager.instance.retrieving ? ", retrieving" : string.Empty);
-        Console.WriteLine("[Online] " + state);
-        GameObject canvas = Build.canvas("Canvas", 1000f, 1600f);
-        Text shown = Build.text("State", canvas.transform, state);
-        Button disconnect = button(canvas, "Disconnect", "Disconnect", 1);
-        ServerDisconnectionAction disconnection = disconnect.gameObject.AddComponent<ServerDisconnectionAction>();
-        disconnect.onClick.addPersistentListener(disconnection, "execute");
-        disconnection.onSuccess.addPersistentListener(ApplicationManager.instance, "switchScene", "menu");
-        disconnection.onFailure.addPersistentListener(shown, "set_text", "Disconnection failed");
     }
 }

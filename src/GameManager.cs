@@ -90,6 +90,8 @@ public class GameManager : MonoBehaviour
 
     /// <summary>
     /// The lines are settings' current file: fileToLoad, which the loaders read, is set from it.
+    /// Online, the room's seed makes both clients roll alike (lines roll when parsed), and a resumed
+    /// room first gets its lines back from the server.
     /// </summary>
     void Start()
     {
@@ -97,10 +99,40 @@ public class GameManager : MonoBehaviour
         {
             return;
         }
+        if (_mode == Mode.Online)
+        {
+            Random.InitState(AsynchronousNetworkManager.instance.seed);
+        }
         ValuesManager.instance.settings.fileToLoad = ValuesManager.instance.settings.currentFile;
         SearchEngine.instance.loadPunchlines();
         CodedWordsManager.instance.loadWords();
         ButtonsManager.instance.createButtons();
+        if (_mode == Mode.Online && ValuesManager.instance.retrieving)
+        {
+            AsynchronousNetworkManager.instance.retrievePunchlinesFromStart(onRetrieved, onRetrieved);
+            return;
+        }
+        nextUpdate(true, Delayer.Mode.Time, 0f);
+    }
+
+    /// <summary>
+    /// The room's lines, both players' in order, are queued to be replayed from the first turn.
+    /// A deleted room or a failed request leaves no text: the game cannot go on.
+    /// </summary>
+    private void onRetrieved()
+    {
+        string text = AsynchronousNetworkManager.instance.text;
+        if (text == null)
+        {
+            ValuesManager.instance.retrieving = false;
+            interruption();
+            return;
+        }
+        foreach (string id in text.Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries))
+        {
+            receivedPunchlines.Add(int.Parse(id));
+        }
+        ValuesManager.instance.retrieving = receivedPunchlines.Count > 0;
         nextUpdate(true, Delayer.Mode.Time, 0f);
     }
 
@@ -108,12 +140,20 @@ public class GameManager : MonoBehaviour
     /// Plays the selected line into the feed with its effects. Its pacing is read before the turn
     /// passes: a line of this player's own comes with no wait. Then the turn passes unless the line
     /// forbids it or Simulation finds the same player chooses next, the end of turn's checkpoints
-    /// are handled, and the next turn is queued on the Delayer.
+    /// are handled, and the next turn is queued on the Delayer. Online, a chosen line is sent (as
+    /// the network state allows; lone neutral lines play by themselves on both sides) and the
+    /// network state follows the turn.
     /// </summary>
     public void switchTurn()
     {
         Punchline punchline = selectedPunchline;
+        int id = SearchEngine.instance.getPunchlineID(punchline);
+        bool wasFirstPlayerTurn = firstPlayerTurn;
         _newFile = false;
+        if (_mode == Mode.Online && !punchline.isNeutral)
+        {
+            AsynchronousNetworkManager.instance.onSwitchTurn(id);
+        }
         punchline.read(null);
         float delay;
         Delayer.Mode mode = punchline.getDelayerMode(out delay);
@@ -126,17 +166,22 @@ public class GameManager : MonoBehaviour
             firstPlayerTurn = !firstPlayerTurn;
         }
         PlayerData.instance.endOfTurn();
-        endReceived();
+        if (_mode == Mode.Online && firstPlayerTurn != wasFirstPlayerTurn)
+        {
+            AsynchronousNetworkManager.instance.switchState();
+        }
+        endReceived(id);
         nextUpdate(_newFile, mode, delay);
     }
 
     /// <summary>
-    /// A received line is played once. After the last one of a replay (retrieving), the feed is
-    /// resized and placed once, and onEndRetrieving lets the kept background and character show.
+    /// A received line is played once; neutral lines played between received ones leave the queue
+    /// as it is. After the last one of a replay (retrieving), the feed is resized and placed once,
+    /// and onEndRetrieving lets the kept background and character show.
     /// </summary>
-    private void endReceived()
+    private void endReceived(int id)
     {
-        if (receivedPunchlines.Count == 0)
+        if (receivedPunchlines.Count == 0 || receivedPunchlines[0] != id)
         {
             return;
         }
@@ -175,13 +220,21 @@ public class GameManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The scene's NetworkReceiver polls for the other player's lines.
+    /// </summary>
     public void otherPlayerTurn()
     {
         TextUpdater.instance.activateOtherPlayerTurnFeedback(true);
+        FindObjectOfType<NetworkReceiver>().startReceiving();
     }
 
+    /// <summary>
+    /// The other player left (or the room is gone): the game ends here.
+    /// </summary>
     public void interruption()
     {
+        TextUpdater.instance.activateOtherPlayerTurnFeedback(false);
         launchEnd();
     }
 
@@ -208,8 +261,15 @@ public class GameManager : MonoBehaviour
         _newFile = true;
     }
 
+    /// <summary>
+    /// Online, the server said which player this client is.
+    /// </summary>
     public bool isFirstPlayer()
     {
+        if (_mode == Mode.Online)
+        {
+            return AsynchronousNetworkManager.instance.isFirstPlayer;
+        }
         return ValuesManager.instance.isPlayer01();
     }
 

@@ -1,4 +1,4 @@
-// The menu's online jobs (N1, N2, N5) and the server stand-in's rules, against the built
+// The online jobs (N1-N5) from the menu and the server stand-in's rules, against the built
 // stubs/GameServer started on 127.0.0.1 at a free port for each test.
 using System;
 using System.Collections.Generic;
@@ -133,15 +133,72 @@ public class OnlineTests : IDisposable
         Assert.Equal(network.roomID + "|1|False|" + network.seed, saved("networkData.dat"));
     }
 
+    const string Welcome = "Entrez vite, vous êtes trempé !";
+    const string Thanks = "Merci ! Je m'appelle Téo. Vous savez que votre lampe ne tourne plus ?";
+
     [Fact]
-    public void OnlineDisconnectClosesTheRoomAndRemovesThePlayer()
+    public void N3_TurnsGoBothWaysAndAClosedRoomInterrupts()
+    {
+        string partner = pair();
+        string room = AsynchronousNetworkManager.instance.roomID.ToString();
+        Assert.Contains("other_turn: \"Au tour de l'autre joueur...\"", Host.screen());
+        call("send/" + room, "playerID", partner, "punchline", "1");
+        Host.wait(6f);
+        Assert.Contains("chunk_0/message_0/text: \"" + Welcome + "\"", Host.screen());
+        click(Thanks);
+        Assert.Contains("other_turn", Host.screen());
+        Assert.Equal("5|false", call("receive/" + room, "playerID", partner));
+        Assert.Equal(NetworkState.Receiver, AsynchronousNetworkManager.instance.state);
+
+        call("close/" + room);
+        Host.wait(6f);
+        Assert.True(GameManager.instance.end);
+        string s = Host.screen();
+        Assert.Contains("reset/label: \"Recommencer\"", s);
+        Assert.DoesNotContain("other_turn", s);
+    }
+
+    /// <summary>
+    /// The room holds both players' lines (this client is player 1), neutral lines played between
+    /// them; the restarted client replays them, sends none again, then receives the next one.
+    /// </summary>
+    [Fact]
+    public void N4_ARestartedClientReplaysItsRoomWithoutSendingThenPlaysOn()
+    {
+        string partner = pair();
+        string room = AsynchronousNetworkManager.instance.roomID.ToString();
+        foreach (string[] move in new[] { new[] { partner, "1" }, new[] { "1", "5" }, new[] { partner, "8" }, new[] { "1", "12" } })
+            call("send/" + room, "playerID", move[0], "punchline", move[1]);
+
+        string data = Application.persistentDataPath;
+        Play.scene("menu", "--server", _url);
+        Application.persistentDataPath = data;
+        click("Connect");
+        Assert.False(ValuesManager.instance.retrieving);
+        string s = Host.screen();
+        Assert.Contains("chunk_0/message_1/text: \"" + Thanks + "\"", s);
+        Assert.Contains("chunk_1/message_1/text: \"Je lève la lanterne.", s);
+        Assert.Contains("other_turn", s);
+        Assert.Equal("5,12|false", call("receive/" + room, "playerID", partner));
+
+        call("send/" + room, "playerID", partner, "punchline", "14");
+        Host.wait(6f);
+        Assert.Contains("chunk_1/message_3/text: \"Laissez ça.", Host.screen());
+    }
+
+    [Fact]
+    public void N5_QuitAsksThenClosesTheRoomAndRemovesThePlayer()
     {
         string partner = pair();
         int room = AsynchronousNetworkManager.instance.roomID;
-        Assert.True(room > 0);
+        click("quit");
+        Assert.Contains("popup/panel/text: \"Voulez-vous vraiment quitter la partie ?\"", Host.screen());
+        click("no");
+        Assert.Equal(MenuScene.onlineScene, SceneManager.activeSceneName);
+        Assert.Equal("none|false", call("receive/" + room, "playerID", partner));
 
-        click("Disconnect");
-
+        click("quit");
+        click("yes");
         Assert.Equal("menu", SceneManager.activeSceneName);
         Assert.Equal("none|true", call("receive/" + room, "playerID", partner));
         Assert.Equal("false", call("findExistingPlayer/1"));
