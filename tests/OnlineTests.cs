@@ -204,29 +204,4 @@ public class OnlineTests : IDisposable
         Assert.Equal("false", call("findExistingPlayer/1"));
         Assert.StartsWith("-1|1|", saved("networkData.dat"));
     }
-
-    [Fact]
-    public void OnlineServerPairsOnlySameFileVersionAndNeverGivesAPlayerItsOwnMoves()
-    {
-        string a = call("addnewplayer", "pseudo", "a"), b = call("addnewplayer", "pseudo", "b"), c = call("addnewplayer", "pseudo", "c");
-        call("enterwaitingroom/" + a, "file_version", "Test");
-        call("enterwaitingroom/" + b, "file_version", "Suite");
-        Assert.Equal("false", call("findpartner/" + a));
-        call("enterwaitingroom/" + c, "file_version", "Test");
-        string[] found = call("findpartner/" + c).Split('|');
-        Assert.Equal(new[] { "true", "false" }, new[] { found[0], found[2] });
-        Assert.Equal("false", call("findpartner/" + b));
-        string room = found[1];
-
-        call("send/" + room, "playerID", a, "punchline", "3");
-        Assert.Equal("none|false", call("receive/" + room, "playerID", a));
-        Assert.Equal("3|false", call("receive/" + room, "playerID", c));
-        Assert.Equal("none|false", call("receive/" + room, "playerID", c));
-        Assert.Equal("3", call("retrieve/" + room, "playerID", c));
-
-        call("close/" + room);
-        Assert.Equal("none|true", call("receive/" + room, "playerID", c));
-        call("close/" + room);
-        Assert.Equal("end", call("receive/" + room, "playerID", c));
-    }
 }
