@@ -54,6 +54,9 @@ public static partial class MenuScene
         ExitWaitingRoomAction exiting = exit.gameObject.AddComponent<ExitWaitingRoomAction>();
         Button disconnect = button(canvas, "Disconnect", "Disconnect", 5);
         ServerDisconnectionAction disconnection = disconnect.gameObject.AddComponent<ServerDisconnectionAction>();
+        // Play: the offline game, with the settings chosen here.
+        Button play = button(canvas, "Play", "Play", 6);
+        play.onClick.addPersistentListener(ApplicationManager.instance, "switchScene", "flow");
 
         connect.onClick.addPersistentListener(load, "execute");
         load.onSuccess.addPersistentListener(message, "set_text", "Resuming the saved room");

@@ -219,10 +219,10 @@ public class Chunk : MonoBehaviour {
 				//is picture
 				string pictureName;
 				float ratio;
-				// A picture id holds two dash-separated indexes, a punchline then its add-picture
-				// effect; both must parse as integers.
+				// A picture id holds, dash-separated, a punchline's feed id then the index of its
+				// add-picture effect.
 				var splited = message.punchlineID.Split('-');
-				SearchEngine.instance.punchlines [int.Parse (splited [0])].getSpriteFomAddPictureEffect (int.Parse (splited [1]), out pictureName, out ratio);
+				SearchEngine.instance.getPunchline (splited [0]).getSpriteFomAddPictureEffect (int.Parse (splited [1]), out pictureName, out ratio);
 				Sprite picture = Resources.Load<Sprite> ("Pictures/" + pictureName);
 				rT.gameObject.name = "message_" + _messages;
 				setupPicture (rT, picture);
@@ -453,11 +453,10 @@ public class Chunk : MonoBehaviour {
 	/// </summary>
 	private string returnPunchlineText(string id){
 		var splitedID = id.Split ('-');
-		var punchlineIndex = int.Parse (splitedID [0]);
 		if (splitedID.Length == 1)
-			return SearchEngine.instance.punchlines [punchlineIndex].text;
+			return SearchEngine.instance.getPunchline (splitedID [0]).text;
 		var neutralMessageIndex = int.Parse (splitedID [1]);
-		return SearchEngine.instance.punchlines [punchlineIndex].getTextFromNeutralMessage (neutralMessageIndex);
+		return SearchEngine.instance.getPunchline (splitedID [0]).getTextFromNeutralMessage (neutralMessageIndex);
 	}
 	#endregion
 }

@@ -155,11 +155,10 @@ public class FlowMessage : MonoBehaviour {
 
 	private string returnPunchlineText(string id){
 		var splitedID = id.Split ('-');
-		var punchlineIndex = int.Parse (splitedID [0]);
 		if (splitedID.Length == 1)
-			return SearchEngine.instance.punchlines [punchlineIndex].text;
+			return SearchEngine.instance.getPunchline (splitedID [0]).text;
 		var neutralMessageIndex = int.Parse (splitedID [1]);
-		return SearchEngine.instance.punchlines [punchlineIndex].getTextFromNeutralMessage (neutralMessageIndex);
+		return SearchEngine.instance.getPunchline (splitedID [0]).getTextFromNeutralMessage (neutralMessageIndex);
 	}
 	#endregion
 

@@ -13,7 +13,7 @@ public class PlayerData : MonoBehaviour
     private class Checkpoint
     {
         public string file;
-        public int punchline;
+        public Punchline punchline;
         public bool firstPlayerTurn;
         public List<string> player01Tags;
         public List<string> player02Tags;
@@ -79,7 +79,7 @@ public class PlayerData : MonoBehaviour
         Checkpoint checkpoint = new Checkpoint();
         Punchline[] punchlines = SearchEngine.instance.punchlines;
         checkpoint.file = ValuesManager.instance.settings.fileToLoad;
-        checkpoint.punchline = SearchEngine.instance.getPunchlineID(GameManager.instance.selectedPunchline);
+        checkpoint.punchline = GameManager.instance.selectedPunchline;
         checkpoint.firstPlayerTurn = GameManager.instance.firstPlayerTurn;
         checkpoint.player01Tags = new List<string>(GameManager.instance.player01.tags);
         checkpoint.player02Tags = new List<string>(GameManager.instance.player02.tags);
@@ -105,7 +105,7 @@ public class PlayerData : MonoBehaviour
         {
             punchlines[i].wasUsed = checkpoint.used[i];
         }
-        GameManager.instance.selectedPunchline = punchlines[checkpoint.punchline];
+        GameManager.instance.selectedPunchline = checkpoint.punchline;
         GameManager.instance.firstPlayerTurn = checkpoint.firstPlayerTurn;
         GameManager.instance.player01.copyTagsFrom(checkpoint.player01Tags);
         GameManager.instance.player02.copyTagsFrom(checkpoint.player02Tags);

@@ -478,7 +478,7 @@ public class Punchline
 		// The feed keeps the line's ID, from which a hidden chunk rebuilds the message.
 		if (_inFeed)
 		{
-			TextUpdater.instance.addNewMessage(text, _tilesType, true, _isNeutral, SearchEngine.instance.getPunchlineID(this).ToString());
+			TextUpdater.instance.addNewMessage(text, _tilesType, true, _isNeutral, SearchEngine.instance.getFeedID(this));
 			return;
 		}
 		// playDelayedEffects is passed as the callback, so visual and sound effects wait until the
@@ -869,12 +869,12 @@ public class Punchline
 	}
 
 	/// <summary>
-	/// "ID-INDEX" of the effect being played: the feed keeps what an effect adds by this id, which
-	/// getTextFromNeutralMessage and getSpriteFomAddPictureEffect read back.
+	/// "ID-INDEX" of the effect being played, ID the feed's id of its line: the feed keeps what an
+	/// effect adds by this id, which getTextFromNeutralMessage and getSpriteFomAddPictureEffect read back.
 	/// </summary>
 	private static string effectID()
 	{
-		return SearchEngine.instance.getPunchlineID(_currentPunchline) + "-" + _effectIndex;
+		return SearchEngine.instance.getFeedID(_currentPunchline) + "-" + _effectIndex;
 	}
 
 	/// <summary>

@@ -11,6 +11,11 @@ public class SearchEngine : MonoBehaviour
     private static SearchEngine _instance;
 
     private Punchline[] _punchlines;
+    /// <summary>
+    /// Every lines file loaded so far, in load order: the feed's ids name a line by its file's
+    /// place here, so a line shown before a GoTo is still found after it.
+    /// </summary>
+    private List<Punchline[]> _loadedFiles = new List<Punchline[]>();
     private List<string> _banTags;
 
     #region GETTERS AND SETTERS
@@ -91,6 +96,7 @@ public class SearchEngine : MonoBehaviour
             _punchlines[i] = new Punchline(punchline);
             i++;
         }
+        _loadedFiles.Add(_punchlines);
     }
 
     public int getPunchlineID(Punchline punchline)
@@ -102,6 +108,29 @@ public class SearchEngine : MonoBehaviour
                 return i;
         }
         return -1;
+    }
+
+    /// <summary>
+    /// The feed's id of a line, "FILE:ID", FILE being its file's place in the load order.
+    /// </summary>
+    public string getFeedID(Punchline punchline)
+    {
+        for (int i = _loadedFiles.Count - 1; i >= 0; i--)
+        {
+            int id = System.Array.IndexOf(_loadedFiles[i], punchline);
+            if (id >= 0)
+                return i + ":" + id;
+        }
+        return string.Empty;
+    }
+
+    /// <summary>
+    /// The line of a feed id made by getFeedID.
+    /// </summary>
+    public Punchline getPunchline(string feedID)
+    {
+        string[] parts = feedID.Split(':');
+        return _loadedFiles[int.Parse(parts[0])][int.Parse(parts[1])];
     }
 
     public Punchline getFirstPunchlineWithTag(string tag)

@@ -46,6 +46,23 @@ public class SettingsTests : IDisposable
         Assert.Equal(1, Host.find<Dropdown>("Player").value);
     }
 
+    [Fact]
+    public void PlayStartsTheOfflineGameOnTheChosenSideWithThePlatformsAchievements()
+    {
+        Play.scene("menu", "--platform", "ios");
+        set("Player", "Player02");
+        click("Play");
+        Host.wait(3f);
+
+        string s = Host.screen();
+        Assert.Contains(new[] { "Qui frappe", "Entrez vite", "(Ne pas ouvrir.)" }, l => s.Contains("chunk_0/message_0/text: \"" + l));
+        GameButton[] offered = ButtonsManager.instance.buttons.Where(b => b.isInteractable()).ToArray();
+        Assert.NotEmpty(offered);
+        Assert.All(offered, b => Assert.Equal(PlayerToAffect.Player02, b.currentPunchline.playerToAffect));
+        Punchline.CompleteAchievement("ach_lamp_lit");
+        Assert.Equal(1, count("[Social] progress lighthouse.lamp_lit 100%"));
+    }
+
     static XmlDocument xml(string path)
     {
         XmlDocument doc = new XmlDocument();
