@@ -82,6 +82,9 @@ public class Chunk : MonoBehaviour {
 		// While retrieving, no objects are built: only the height is measured and the message data
 		// is queued, and the chunk is marked hidden so it is rebuilt from file later.
 		if (!ValuesManager.instance.retrieving) {
+			// A chunk hidden with its messages saved (as a replay leaves it) is rebuilt first, so a
+			// live message is added after them.
+			display ();
 			text = RegexManager.instance.regularExpressionTreatment (text, ref _featuresToAdd);
 			Vector2 messageInfo;
 			TextUpdater.AnchorType anchor;
@@ -141,6 +144,7 @@ public class Chunk : MonoBehaviour {
 		ratio = Mathf.Clamp01 (ratio);
 
 		if (!ValuesManager.instance.retrieving) {
+			display ();
 			GameObject newGO = ObjectsPooler.instance.instantiate ("message_template");
 			newGO.name = "message_" + _messages;
 			var rT = newGO.GetComponent<RectTransform> ();

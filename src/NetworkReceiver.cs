@@ -93,6 +93,7 @@ public class NetworkReceiver : MonoBehaviour
                     AsynchronousNetworkManager.instance.isClosed = noneClosed;
                     if(AsynchronousNetworkManager.instance.isClosed)
                     {
+                        _done = true;
                         Delayer.instance.addMethodToWaitList<GameManager>(GameManager.instance, "interruption", null, Delayer.Mode.Time, 0f, false, 1);
                     }
                 }

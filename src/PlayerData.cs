@@ -42,17 +42,11 @@ public class PlayerData : MonoBehaviour
     public string checkpointToLoad;
 
     private string _checkpointToCreate;
-    private string _lastCheckpoint;
     private Dictionary<string, Checkpoint> _checkpoints = new Dictionary<string, Checkpoint>();
 
     public void createCheckpointAtTheEndOfTurn(string name)
     {
         _checkpointToCreate = name;
-    }
-
-    public void setLastCheckpoint(string name)
-    {
-        _lastCheckpoint = name;
     }
 
     /// <summary>
@@ -63,7 +57,6 @@ public class PlayerData : MonoBehaviour
         if (!string.IsNullOrEmpty(_checkpointToCreate))
         {
             _checkpoints[_checkpointToCreate] = save();
-            _lastCheckpoint = _checkpointToCreate;
             _checkpointToCreate = null;
         }
         Checkpoint checkpoint;

@@ -804,15 +804,9 @@ public class Punchline
 
 	public static void Checkpoint(string checkpointName)
 	{
-		// During retrieval the checkpoint is only recorded as the last one, not created again.
-		if (!ValuesManager.instance.retrieving)
-		{
-			PlayerData.instance.createCheckpointAtTheEndOfTurn(checkpointName);
-		}
-		else
-		{
-			PlayerData.instance.setLastCheckpoint(checkpointName);
-		}
+		// Also during retrieval: the replayed lines rebuild the game's state, and its checkpoints
+		// with it.
+		PlayerData.instance.createCheckpointAtTheEndOfTurn(checkpointName);
 	}
 
 	public static void LoadCheckpoint(string checkpointName)

@@ -27,7 +27,15 @@ public class ServerDisconnectionAction : NetworkAction
 
     private void removePlayer()
     {
-        AsynchronousNetworkManager.instance.removePlayerFromDataBase(onSuccess.Invoke, onFailure.Invoke);
+        // With no player either, there is nothing to remove.
+        if(AsynchronousNetworkManager.instance.playerID == -1)
+        {
+            onSuccess.Invoke();
+        }
+        else
+        {
+            AsynchronousNetworkManager.instance.removePlayerFromDataBase(onSuccess.Invoke, onFailure.Invoke);
+        }
     }
 
     #endregion

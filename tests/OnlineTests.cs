@@ -158,8 +158,20 @@ public class OnlineTests : IDisposable
         Assert.DoesNotContain("other_turn", s);
     }
 
+    /// <summary>Sends these moves (player, line) to the paired room, then restarts the client on its data and connects.</summary>
+    void resumeAfter(params string[][] moves)
+    {
+        string room = AsynchronousNetworkManager.instance.roomID.ToString();
+        foreach (string[] move in moves)
+            call("send/" + room, "playerID", move[0], "punchline", move[1]);
+        string data = Application.persistentDataPath;
+        Play.scene("menu", "--server", _url);
+        Application.persistentDataPath = data;
+        click("Connect");
+    }
+
     /// <summary>
-    /// The room holds both players' lines (this client is player 1), neutral lines played between
+    /// The room holds both players' lines (this client, id 1, is player 2), neutral lines played between
     /// them; the restarted client replays them, sends none again, then receives the next one.
     /// </summary>
     [Fact]
@@ -167,13 +179,7 @@ public class OnlineTests : IDisposable
     {
         string partner = pair();
         string room = AsynchronousNetworkManager.instance.roomID.ToString();
-        foreach (string[] move in new[] { new[] { partner, "1" }, new[] { "1", "5" }, new[] { partner, "8" }, new[] { "1", "12" } })
-            call("send/" + room, "playerID", move[0], "punchline", move[1]);
-
-        string data = Application.persistentDataPath;
-        Play.scene("menu", "--server", _url);
-        Application.persistentDataPath = data;
-        click("Connect");
+        resumeAfter(new[] { partner, "1" }, new[] { "1", "5" }, new[] { partner, "8" }, new[] { "1", "12" });
         Assert.False(ValuesManager.instance.retrieving);
         string s = Host.screen();
         Assert.Contains("chunk_0/message_1/text: \"" + Thanks + "\"", s);
@@ -184,6 +190,35 @@ public class OnlineTests : IDisposable
         call("send/" + room, "playerID", partner, "punchline", "14");
         Host.wait(6f);
         Assert.Contains("chunk_1/message_3/text: \"Laissez ça.", Host.screen());
+    }
+
+    [Fact]
+    public void ALineLiveAfterAReplayGoesAfterTheReplayedOnesInTheirChunk()
+    {
+        string partner = pair();
+        resumeAfter(new[] { partner, "1" }, new[] { "1", "4" }, new[] { partner, "7" });
+        Host.wait(1f);
+        string s = Host.screen();
+        Assert.Contains("chunk_0/message_0/text: \"" + Welcome + "\"", s);
+        Assert.Contains("chunk_0/message_1/text: \"Pardon de vous déranger", s);
+        Assert.Contains("chunk_0/message_2/text: \"Le mécanisme est bloqué.", s);
+        Assert.Contains("chunk_0/message_3/text: \"Ils grimpent", s);
+    }
+
+    [Fact]
+    public void AResumedClientLoadsTheCheckpointsOfItsReplayedLines()
+    {
+        string partner = pair();
+        resumeAfter(new[] { partner, "1" }, new[] { "1", "5" }, new[] { partner, "8" }, new[] { "1", "12" }, new[] { partner, "14" });
+        float trust;
+        CountersManager.instance.getCounterValue("trust", out trust);
+        Assert.Equal(4f, trust);
+        call("send/" + AsynchronousNetworkManager.instance.roomID, "playerID", partner, "punchline", "18");
+        click("continue");
+        Host.wait(6f);
+        // Back to the checkpoint of line 8, with its trust.
+        CountersManager.instance.getCounterValue("trust", out trust);
+        Assert.Equal(3f, trust);
     }
 
     [Fact]
