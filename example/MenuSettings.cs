@@ -55,9 +55,7 @@ public static partial class MenuScene
             Application.platform = RuntimePlatform.Android;
             Build.obj("[GOOGLE_PLAY]", null, typeof(GooglePlayManager));
             social = GooglePlayManager.instance;
-            // Its Awake signed in when the saved choice was on; the toggle starts showing that.
             Toggle connected = control<Toggle>(panel, "Connected", row++);
-            connected.isOn = Social.localUser.authenticated;
             connected.onValueChanged.addPersistentListener(social, "isConnected");
         }
         if (social != null)

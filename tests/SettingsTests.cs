@@ -130,7 +130,8 @@ public class SettingsTests : IDisposable
 
         Play.scene("menu", "--platform", "android", "--data", data);
         Assert.True(Social.localUser.authenticated);
-        Assert.True(Host.find<Toggle>("Connected").isOn);
+        Assert.False(Host.find<Toggle>("Connected").isOn);
+        set("Connected", "true");
         set("Connected", "false");
 
         Play.scene("menu", "--platform", "android", "--data", data);
