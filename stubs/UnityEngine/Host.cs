@@ -134,10 +134,11 @@ namespace UnityEngine
             if (dropdown != null)
             {
                 int i = dropdown.options.FindIndex(o => o.text == value);
-                dropdown.value = i >= 0 ? i : int.Parse(value);
+                if (i < 0 && !int.TryParse(value, out i)) return false;
+                dropdown.value = i;
             }
-            else if (find<Slider>(name) != null) find<Slider>(name).value = float.Parse(value, CultureInfo.InvariantCulture);
-            else if (find<Toggle>(name) != null) find<Toggle>(name).isOn = bool.Parse(value);
+            else if (find<Slider>(name) != null && float.TryParse(value, CultureInfo.InvariantCulture, out float f)) find<Slider>(name).value = f;
+            else if (find<Toggle>(name) != null && bool.TryParse(value, out bool b)) find<Toggle>(name).isOn = b;
             else return false;
             frames(1);
             return true;

@@ -458,10 +458,10 @@ namespace UnityEngine.UI
             get { return m_Value; }
             set
             {
-                if (m_Value == value) return;
-                m_Value = value;
-                if (captionText != null && value < options.Count) captionText.text = options[value].text;
-                onValueChanged.Invoke(value);
+                if (m_Value == value || options.Count == 0) return;
+                m_Value = Mathf.Clamp(value, 0, options.Count - 1);
+                if (captionText != null) captionText.text = options[m_Value].text;
+                onValueChanged.Invoke(m_Value);
             }
         }
 
