@@ -1,11 +1,13 @@
 // Test helper: starts a scene as the start (example/) builds it, in a new empty world.
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: Play.NoErrors]
 
 public static class Play
 {
@@ -18,5 +20,14 @@ public static class Play
         Scenes.register();
         SceneManager.LoadScene(name);
         Host.frames(2);
+    }
+
+    /// <summary>
+    /// After each test: the game logged no error or exception (the engine logs an exception
+    /// thrown in a frame and goes on).
+    /// </summary>
+    public class NoErrorsAttribute : Xunit.Sdk.BeforeAfterTestAttribute
+    {
+        public override void After(MethodInfo test) { Assert.Empty(Debug.errors); }
     }
 }

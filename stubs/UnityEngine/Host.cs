@@ -277,6 +277,7 @@ namespace UnityEngine
             Engine.reset();
             Social.reset();
             EventSystem.current = null;
+            Debug.errors.Clear();
         }
     }
 }
