@@ -1,5 +1,5 @@
-// The chat scene as example/ builds it, played through the host's commands: jobs C1-C10 of
-// JOBS.md, then rules of the lines they rest on.
+// The chat scene as example/ builds it, played through the host's commands: jobs C1-C10, then
+// rules of the lines they rest on.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,5 @@
-// The choice scene as example/ builds it, played through the host's commands: jobs F1-F5 of
-// JOBS.md, then rules of the turns they rest on (SearchEngine, Simulation, Delayer, checkpoints).
+// The choice scene as example/ builds it, played through the host's commands: jobs F1-F5, then
+// rules of the turns they rest on (SearchEngine, Simulation, Delayer, checkpoints).
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
