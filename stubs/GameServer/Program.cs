@@ -2,7 +2,6 @@
 // src/AsynchronousNetworkManager.cs over HTTP on 127.0.0.1 only. The real server is not rebuilt here.
 using System.Net;
 using System.Text;
-using System.Text.RegularExpressions;
 using System.Web;
 
 int port = args.Length > 0 ? int.Parse(args[0]) : 8080;
@@ -45,31 +44,15 @@ while (true)
     }
 }
 
-// Reads a request's fields: its query string, then a urlencoded or multipart/form-data body.
+// Reads a request's fields: its query string, then a urlencoded body.
 static class Fields
 {
     public static Dictionary<string, string> Read(HttpListenerRequest request)
     {
         Dictionary<string, string> fields = new Dictionary<string, string>();
         AddPairs(fields, request.Url.Query.TrimStart('?'));
-        if (!request.HasEntityBody)
-            return fields;
-
-        string body = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd();
-        Match boundary = Regex.Match(request.ContentType ?? "", "^multipart/form-data;.*boundary=\"?([^\";]+)", RegexOptions.IgnoreCase);
-        if (!boundary.Success)
-        {
-            AddPairs(fields, body);
-            return fields;
-        }
-
-        foreach (string part in body.Split("--" + boundary.Groups[1].Value))
-        {
-            int split = part.IndexOf("\r\n\r\n");
-            Match name = Regex.Match(split < 0 ? "" : part.Substring(0, split), "name=\"([^\"]*)\"");
-            if (name.Success)
-                fields[name.Groups[1].Value] = part.Substring(split + 4).TrimEnd('\r', '\n');
-        }
+        if (request.HasEntityBody)
+            AddPairs(fields, new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd());
         return fields;
     }
 

@@ -12,30 +12,27 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static int frameCount { get; internal set; }
     }
 
     /// <summary>The pointer: the host presses and releases it; Down and Up hold for one frame.</summary>
     public static class Input
     {
-        static bool s_down, s_up, s_held;
+        static bool s_down, s_up;
 
         public static Vector3 mousePosition { get; private set; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && s_down; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && s_up; }
-        public static bool GetMouseButton(int button) { return button == 0 && s_held; }
 
         public static void press(Vector2 position)
         {
             mousePosition = position;
-            s_down = s_held = true;
+            s_down = true;
         }
 
         public static void release(Vector2 position)
         {
             mousePosition = position;
             s_up = true;
-            s_held = false;
         }
 
         internal static void endFrame() { s_down = s_up = false; }
@@ -76,16 +73,14 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static Resolution currentResolution { get; set; } = new Resolution { width = 1920, height = 1080, refreshRate = 60 };
+        public static Resolution currentResolution { get; set; } = new Resolution { width = 1920, height = 1080 };
         public static int width { get; private set; } = 1000;
         public static int height { get; private set; } = 1600;
-        public static bool fullScreen { get; private set; }
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             Screen.width = width;
             Screen.height = height;
-            fullScreen = fullscreen;
             Console.WriteLine("[Screen] " + width + "x" + height + (fullscreen ? " fullscreen" : " windowed"));
         }
     }

@@ -269,7 +269,6 @@ namespace UnityEngine
         {
             Time.deltaTime = deltaTime;
             Time.time += deltaTime;
-            Time.frameCount++;
             foreach (Behaviour b in liveBehaviours())
             {
                 if (b.m_started || b.m_destroyed || !b.isActiveAndEnabled) continue;

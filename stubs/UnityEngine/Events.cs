@@ -45,8 +45,6 @@ namespace UnityEngine.Events
             }
         }
 
-        public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
-
         protected void invokePersistent(object[] dynamicArgs)
         {
             foreach (PersistentCall call in m_PersistentCalls.ToArray())
@@ -78,8 +76,6 @@ namespace UnityEngine.Events
         [NonSerialized] List<UnityAction> m_calls = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { m_calls.Add(call); }
-        public void RemoveListener(UnityAction call) { m_calls.Remove(call); }
-        public void RemoveAllListeners() { m_calls.Clear(); }
 
         public void Invoke()
         {
@@ -94,8 +90,6 @@ namespace UnityEngine.Events
         [NonSerialized] List<UnityAction<T0>> m_calls = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) { m_calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { m_calls.Remove(call); }
-        public void RemoveAllListeners() { m_calls.Clear(); }
 
         public void Invoke(T0 arg0)
         {

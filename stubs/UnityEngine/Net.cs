@@ -27,7 +27,6 @@ namespace UnityEngine
 
         public WWW(string url, WWWForm form)
         {
-            this.url = url;
             m_task = form == null
                 ? send(() => s_client.GetAsync(url))
                 : send(() => s_client.PostAsync(url, new FormUrlEncodedContent(form.m_fields)));
@@ -42,9 +41,6 @@ namespace UnityEngine
                 return body;
             }
         }
-
-        public string url { get; private set; }
-        public bool isDone { get { return m_task.IsCompleted; } }
 
         /// <summary>The frame loop waits here for the answer, so a yielded request is done on the next step.</summary>
         internal bool waitDone()
@@ -157,7 +153,6 @@ namespace UnityEngine.SocialPlatforms.GameCenter
 {
     public static class GameCenterPlatform
     {
-        public static bool showCompletionBanner { get; private set; }
-        public static void ShowDefaultAchievementCompletionBanner(bool value) { showCompletionBanner = value; }
+        public static void ShowDefaultAchievementCompletionBanner(bool value) { }
     }
 }

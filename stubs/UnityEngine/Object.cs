@@ -38,7 +38,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return !isNull(o); }
         public override bool Equals(object o) { return o is Object ? this == (Object)o : o == null && m_destroyed; }
         public override int GetHashCode() { return base.GetHashCode(); }
-        public int GetInstanceID() { return base.GetHashCode(); }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         /// <summary>Destroyed at the end of the current frame, as the engine does.</summary>
@@ -279,7 +278,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
         public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
@@ -328,8 +326,6 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) { Engine.stopCoroutines(this, methodName); }
 
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.stop(); }
-
-        public void StopAllCoroutines() { Engine.stopCoroutines(this, null); }
     }
 
     public class ScriptableObject : Object
@@ -361,19 +357,6 @@ namespace UnityEngine
                 while (t.m_parent != null) t = t.m_parent;
                 return t;
             }
-        }
-
-        public int childCount { get { return m_children.Count; } }
-        public Transform GetChild(int index) { return m_children[index]; }
-        public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.m_children.IndexOf(this); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-
-        public void SetSiblingIndex(int index)
-        {
-            if (m_parent == null) return;
-            m_parent.m_children.Remove(this);
-            m_parent.m_children.Insert(Math.Min(Math.Max(index, 0), m_parent.m_children.Count), this);
         }
 
         public void SetParent(Transform parent) { SetParent(parent, true); }
@@ -474,30 +457,6 @@ namespace UnityEngine
             d[i] = size - parentSize * (m_AnchorMax[i] - m_AnchorMin[i]);
             m_SizeDelta = d;
         }
-
-        public Vector2 offsetMin
-        {
-            get { return anchoredPosition - Vector2Scale(sizeDelta, pivot); }
-            set
-            {
-                Vector2 offset = value - offsetMin;
-                sizeDelta -= offset;
-                anchoredPosition += Vector2Scale(offset, Vector2.one - pivot);
-            }
-        }
-
-        public Vector2 offsetMax
-        {
-            get { return anchoredPosition + Vector2Scale(sizeDelta, Vector2.one - pivot); }
-            set
-            {
-                Vector2 offset = value - offsetMax;
-                sizeDelta += offset;
-                anchoredPosition += Vector2Scale(offset, pivot);
-            }
-        }
-
-        static Vector2 Vector2Scale(Vector2 a, Vector2 b) { return new Vector2(a.x * b.x, a.y * b.y); }
 
         /// <summary>The pivot's place in the parent's rect: anchor reference point plus anchoredPosition.</summary>
         public override Vector3 localPosition

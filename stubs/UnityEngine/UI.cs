@@ -8,10 +8,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-    public class Canvas : Behaviour
-    {
-        public static void ForceUpdateCanvases() { Engine.rebuildGraphics(); }
-    }
+    public class Canvas : Behaviour { }
 
     public class CanvasGroup : Behaviour
     {
@@ -38,8 +35,6 @@ namespace UnityEngine
     {
         public readonly List<UILineInfo> lines = new List<UILineInfo>();
         public readonly List<UICharInfo> characters = new List<UICharInfo>();
-        public int lineCount { get { return lines.Count; } }
-        public int characterCount { get { return characters.Count; } }
     }
 }
 
@@ -116,7 +111,6 @@ namespace UnityEngine.UI
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
 
         public void SetVerticesDirty() { Engine.s_dirtyGraphics.Add(this); }
-        public void SetAllDirty() { SetVerticesDirty(); }
 
         protected virtual void OnEnable() { SetVerticesDirty(); }
 
@@ -161,8 +155,6 @@ namespace UnityEngine.UI
                 return m_layout;
             }
         }
-
-        public TextGenerator cachedTextGenerator { get { return cachedTextGeneratorForLayout; } }
 
         /// <summary>Widest line when nothing wraps.</summary>
         public float preferredWidth
@@ -261,7 +253,6 @@ namespace UnityEngine.UI
 
         public Sprite sprite;
         public Type type;
-        public float fillAmount = 1f;
         public bool preserveAspect;
     }
 
@@ -309,11 +300,8 @@ namespace UnityEngine.UI
 
         [SerializeField] string m_Text = string.Empty;
         public Text textComponent;
-        public Graphic placeholder;
         public SubmitEvent onEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged = new OnChangeEvent();
-
-        public bool isFocused { get; private set; }
 
         public string text
         {
@@ -328,20 +316,11 @@ namespace UnityEngine.UI
             }
         }
 
-        public override void Select()
-        {
-            base.Select();
-            isFocused = true;
-        }
-
-        public void ActivateInputField() { Select(); }
-
         /// <summary>Typing: the text is replaced as a player types it, then editing ends (Enter).</summary>
         public void type(string value)
         {
             Select();
             text = value;
-            isFocused = false;
             onEndEdit.Invoke(m_Text);
         }
     }
@@ -353,8 +332,6 @@ namespace UnityEngine.UI
 
         public RectTransform content;
         public RectTransform viewport;
-        public bool vertical = true;
-        public bool horizontal;
         public Scrollbar verticalScrollbar;
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
 
@@ -383,8 +360,6 @@ namespace UnityEngine.UI
             content.anchoredPosition = new Vector2(content.anchoredPosition.x, y);
             onValueChanged.Invoke(new Vector2(0f, verticalNormalizedPosition));
         }
-
-        public void StopMovement() { }
     }
 
     public class Scrollbar : Selectable
@@ -450,7 +425,6 @@ namespace UnityEngine.UI
 
         [SerializeField] int m_Value;
         public List<OptionData> options = new List<OptionData>();
-        public Text captionText;
         public DropdownEvent onValueChanged = new DropdownEvent();
 
         public int value
@@ -460,7 +434,6 @@ namespace UnityEngine.UI
             {
                 if (m_Value == value || options.Count == 0) return;
                 m_Value = Mathf.Clamp(value, 0, options.Count - 1);
-                if (captionText != null) captionText.text = options[m_Value].text;
                 onValueChanged.Invoke(m_Value);
             }
         }
@@ -469,7 +442,5 @@ namespace UnityEngine.UI
         {
             foreach (string t in texts) options.Add(new OptionData(t));
         }
-
-        public void ClearOptions() { options.Clear(); }
     }
 }
