@@ -45,7 +45,7 @@ public static class ChatScene
         ScrollRect contactsScroll = contacts.AddComponent<ScrollRect>();
         GameObject list = Build.obj("list", contacts.transform);
         ContactsManager manager = list.AddComponent<ContactsManager>();
-        contactsScroll.content = topStretch(list, 0f);
+        contactsScroll.content = Build.topStretch(list, 0f);
         contactsScroll.viewport = (RectTransform)contacts.transform;
         search.onValueChanged.addPersistentListener(manager, "search");
 
@@ -66,8 +66,8 @@ public static class ChatScene
         GameObject themes = Build.obj("scroll_rect", notebook.transform, typeof(RectMask2D));
         at(themes, 0f, 0f, 200f, 600f);
         GameObject themesContent = Build.obj("content", themes.transform);
-        themes.AddComponent<ScrollRect>().content = topStretch(themesContent, 0f);
-        topStretch(Build.obj("select", themesContent.transform), 50f);
+        themes.AddComponent<ScrollRect>().content = Build.topStretch(themesContent, 0f);
+        Build.topStretch(Build.obj("select", themesContent.transform), 50f);
         at(Build.obj("lists", notebook.transform, typeof(RectMask2D)), 200f, 0f, 300f, 600f);
         Notebook book = notebook.AddComponent<Notebook>();
         Build.set(book, "m_template", wordsListTemplate());
@@ -76,7 +76,7 @@ public static class ChatScene
         GameObject notifications = Build.obj("notifications", c, typeof(RectMask2D));
         at(notifications, 500f, 1000f, 500f, 600f);
         GameObject notificationsContent = Build.obj("content", notifications.transform, typeof(ReceiverRectMoveTo));
-        notifications.AddComponent<ScrollRect>().content = topStretch(notificationsContent, 0f);
+        notifications.AddComponent<ScrollRect>().content = Build.topStretch(notificationsContent, 0f);
         notifications.AddComponent<NotificationsManager>();
 
         // The player's name: the validation button closes the panel once both fields are filled.
@@ -97,7 +97,7 @@ public static class ChatScene
         validate.onClick.addPersistentListener(profile, "SetActive", false);
 
         GameObject pooler = root("ObjectsPooler", typeof(ObjectsPooler));
-        Build.set(pooler.GetComponent<ObjectsPooler>(), "_pools", new[] { pool(notificationTemplate(), 10), pool(wordTemplate(), 10), pool(messageTemplate(), 2) });
+        Build.set(pooler.GetComponent<ObjectsPooler>(), "_pools", new[] { Build.pool(notificationTemplate(), 10), Build.pool(wordTemplate(), 10), Build.pool(Build.messageTemplate("Prefabs/RenviTec/message_template"), 2) });
 
         foreach (GameObject go in roots)
         {
@@ -125,12 +125,6 @@ public static class ChatScene
         return r;
     }
 
-    /// <summary>Across the parent's width, hanging from its top.</summary>
-    static RectTransform topStretch(GameObject go, float height)
-    {
-        return Build.rect(go, Vector2.up, Vector2.one, new Vector2(0.5f, 1f), new Vector2(0f, height), Vector2.zero);
-    }
-
     static DateTimeCustom date(int year, int month, int day, int hour)
     {
         DateTimeCustom d = new DateTimeCustom();
@@ -140,14 +134,6 @@ public static class ChatScene
         d.hour = hour;
         d.minute = 0;
         return d;
-    }
-
-    static Pool pool(GameObject prefab, int count)
-    {
-        Pool p = new Pool();
-        p.prefab = prefab;
-        p.instancesNumber = count;
-        return p;
     }
 
     static InputField nameField(Transform parent, string name, string label, float y)
@@ -162,7 +148,7 @@ public static class ChatScene
     static GameObject contactTemplate()
     {
         GameObject go = Resources.newPrefab("Prefabs/RenviTec/contact");
-        topStretch(go, 90f);
+        Build.topStretch(go, 90f);
         at(Build.obj("icon", go.transform, typeof(Image)), 10f, 10f, 70f, 70f);
         at(Build.text("name", go.transform, string.Empty).gameObject, 90f, 10f, 160f, 30f);
         at(Build.text("desc", go.transform, string.Empty, 14).gameObject, 90f, 45f, 200f, 40f);
@@ -180,7 +166,7 @@ public static class ChatScene
     static GameObject messagesTemplate()
     {
         GameObject go = Resources.newPrefab("Prefabs/RenviTec/messages_area");
-        RectTransform info = topStretch(Build.obj("info", go.transform), 80f);
+        RectTransform info = Build.topStretch(Build.obj("info", go.transform), 80f);
         at(Build.obj("icon", info, typeof(Image)), 10f, 5f, 70f, 70f);
         at(Build.text("name", info, string.Empty, 24).gameObject, 90f, 5f, 500f, 35f);
         at(Build.text("desc", info, string.Empty, 16).gameObject, 90f, 45f, 500f, 30f);
@@ -188,7 +174,7 @@ public static class ChatScene
         Build.rect(view, Vector2.zero, Vector2.one, new Vector2(0.5f, 0.5f), new Vector2(0f, -120f), new Vector2(0f, -20f));
         GameObject content = Build.obj("content", view.transform, typeof(ReceiverRectMoveTo));
         ScrollRect scroll = view.AddComponent<ScrollRect>();
-        scroll.content = topStretch(content, 0f);
+        scroll.content = Build.topStretch(content, 0f);
         scroll.viewport = (RectTransform)view.transform;
         scroll.verticalScrollbar = Build.obj("scrollbar", go.transform, typeof(Scrollbar)).GetComponent<Scrollbar>();
         GameObject typing = Build.obj("typing", go.transform, typeof(CanvasGroup));
@@ -207,7 +193,7 @@ public static class ChatScene
     static GameObject notificationTemplate()
     {
         GameObject go = Resources.newPrefab("Prefabs/RenviTec/notification");
-        topStretch(go, 110f);
+        Build.topStretch(go, 110f);
         at(Build.obj("icon", go.transform, typeof(Image)), 10f, 10f, 60f, 60f);
         at(Build.text("title", go.transform, string.Empty, 18).gameObject, 80f, 5f, 300f, 25f);
         at(Build.text("date", go.transform, string.Empty, 12).gameObject, 380f, 5f, 110f, 25f);
@@ -236,7 +222,7 @@ public static class ChatScene
     static GameObject themeTemplate()
     {
         GameObject go = Resources.newPrefab("Prefabs/RenviTec/theme");
-        topStretch(go, 50f);
+        Build.topStretch(go, 50f);
         at(Build.text("label", go.transform, string.Empty).gameObject, 10f, 10f, 140f, 30f);
         GameObject unread = Build.obj("unread", go.transform, typeof(CanvasGroup), typeof(Image));
         at(unread, 155f, 10f, 35f, 30f);
@@ -259,23 +245,10 @@ public static class ChatScene
         GameObject words = Build.obj("words", go.transform);
         Build.stretch(words);
         GameObject content = Build.obj("content", words.transform);
-        topStretch(content, 0f);
+        Build.topStretch(content, 0f);
         content.AddComponent<CanvasGroup>().alpha = 0f;
         content.AddComponent<ReceiverCanvasAlpha>();
         words.AddComponent<WordsList>();
-        return go;
-    }
-
-    /// <summary>A message bubble, as MessageCreator builds them.</summary>
-    static GameObject messageTemplate()
-    {
-        GameObject go = Resources.newPrefab("Prefabs/RenviTec/message_template");
-        Build.text<ExtendedText>("text", go.transform, string.Empty);
-        Build.obj("extra_parent", go.transform, typeof(Image));
-        go.AddComponent<Image>();
-        go.AddComponent<FlowMessage>();
-        go.AddComponent<ReceiverRectMoveTo>();
-        go.AddComponent<MessagesAnimation>();
         return go;
     }
 

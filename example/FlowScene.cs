@@ -42,17 +42,17 @@ public static class FlowScene
         GameObject feed = Build.obj("feed", c, typeof(ScrollRect));
         Build.stretch(feed);
         GameObject scrolled = Build.obj("feed_content", feed.transform);
-        top(scrolled, 0f);
-        top(Build.obj("content", scrolled.transform), 0f);
+        Build.topStretch(scrolled, 0f);
+        Build.topStretch(Build.obj("content", scrolled.transform), 0f);
         GameObject buttons = Build.obj("buttons", scrolled.transform, typeof(ButtonsManager));
-        top(buttons, 0f);
+        Build.topStretch(buttons, 0f);
         GameObject reset = Build.button("reset", scrolled.transform, "Recommencer", 400f, 80f).gameObject;
         Build.rect(reset, new Vector2(0.5f, 1f), new Vector2(0.5f, 1f), new Vector2(0.5f, 1f), new Vector2(400f, 80f), Vector2.zero);
         reset.SetActive(false);
         GameObject waiting = Build.text("waiting", scrolled.transform, "...", 28).gameObject;
-        top(waiting, 60f).gameObject.SetActive(false);
+        Build.topStretch(waiting, 60f).gameObject.SetActive(false);
         GameObject otherTurn = Build.text("other_turn", scrolled.transform, "Au tour de l'autre joueur...", 24).gameObject;
-        top(otherTurn, 60f).gameObject.SetActive(false);
+        Build.topStretch(otherTurn, 60f).gameObject.SetActive(false);
         ScrollRect scroll = feed.GetComponent<ScrollRect>();
         scroll.content = (RectTransform)scrolled.transform;
         scroll.viewport = (RectTransform)feed.transform;
@@ -60,7 +60,7 @@ public static class FlowScene
         TextUpdater updater;
         if (o.has("pc"))
         {
-            messageTemplate("Prefabs/InGame/PC/message_template");
+            Build.messageTemplate("Prefabs/InGame/PC/message_template");
             TextUpdater_PC pc = scrolled.AddComponent<TextUpdater_PC>();
             pc.onNewMessage = new UnityEventAction();
             pc.onNewMessage.addPersistentListener(pc, "updateMessage");
@@ -135,7 +135,7 @@ public static class FlowScene
             Build.obj(t.Name, m, t);
         }
         ObjectsPooler pooler = Build.obj("ObjectsPooler", m, typeof(ObjectsPooler)).GetComponent<ObjectsPooler>();
-        Build.set(pooler, "_pools", new[] { pool(chunk(), 4), pool(messageTemplate("Prefabs/InGame/message_template"), 20), pool(kinematic("kin_lightning"), 1) });
+        Build.set(pooler, "_pools", new[] { Build.pool(chunk(), 4), Build.pool(Build.messageTemplate("Prefabs/InGame/message_template"), 20), Build.pool(kinematic("kin_lightning"), 1) });
 
         // A kinematic is the pooled prefab of its name, and the Delayer waits while it plays.
         EventsManager events = Build.obj("EventsManager", m, typeof(EventsManager)).GetComponent<EventsManager>();
@@ -159,20 +159,6 @@ public static class FlowScene
         return s;
     }
 
-    /// <summary>Across its parent's top, height high.</summary>
-    static RectTransform top(GameObject go, float height)
-    {
-        return Build.rect(go, Vector2.up, Vector2.one, new Vector2(0.5f, 1f), new Vector2(0f, height), Vector2.zero);
-    }
-
-    static Pool pool(GameObject prefab, int instances)
-    {
-        Pool p = new Pool();
-        p.prefab = prefab;
-        p.instancesNumber = instances;
-        return p;
-    }
-
     /// <summary>A choice button: its label, and the portrait of whom the line is addressed to.</summary>
     public static GameObject gameButton()
     {
@@ -184,19 +170,6 @@ public static class FlowScene
         prefab.AddComponent<Image>();
         prefab.AddComponent<Button>();
         prefab.AddComponent<GameButton>();
-        return prefab;
-    }
-
-    /// <summary>A message as MessageCreator makes one: its text, its extra image and its moves.</summary>
-    static GameObject messageTemplate(string path)
-    {
-        GameObject prefab = Resources.newPrefab(path);
-        Build.obj("text", prefab.transform, typeof(ExtendedText));
-        Build.obj("extra_parent", prefab.transform, typeof(Image));
-        foreach (System.Type t in new[] { typeof(Image), typeof(FlowMessage), typeof(ReceiverRectMoveTo), typeof(MessagesAnimation) })
-        {
-            prefab.AddComponent(t);
-        }
         return prefab;
     }
 
