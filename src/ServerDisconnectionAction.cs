@@ -25,6 +25,9 @@ public class ServerDisconnectionAction : NetworkAction
         }
     }
 
+    /// <summary>
+    /// Removes the player from the server.
+    /// </summary>
     private void removePlayer()
     {
         AsynchronousNetworkManager.instance.removePlayerFromDataBase(onSuccess.Invoke, onFailure.Invoke);

@@ -102,10 +102,10 @@ public class TextUpdater_PC : TextUpdater
     {
         Vector2 offset;
         AnchorType type;
-        // The creator may return a different object. The field is reassigned so later calls use
-        // the current one.
         // The markup is treated as the mobile feed's chunks treat it.
         string text = RegexManager.instance.regularExpressionTreatment(data.text, ref _featuresToAdd);
+        // The creator may return a different object. The field is reassigned so later calls use
+        // the current one.
         _message = _creator.createMessageOfType(_message.gameObject, null, "message", data.tilesType, text, out offset, out type);
         _message.anchoredPosition3D = Vector3.up * ValuesManager.instance.settings.distanceBetweenMessagesAndButtons;
 
