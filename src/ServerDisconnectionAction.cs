@@ -25,6 +25,9 @@ public class ServerDisconnectionAction : NetworkAction
         }
     }
 
+    /// <summary>
+    /// Removes the player from the server.
+    /// </summary>
     private void removePlayer()
     {
         // With no player either, there is nothing to remove.
