@@ -171,8 +171,12 @@ public static class ChatScene
         Build.text("count", unread.transform, "0", 16);
         go.AddComponent<Image>();
         go.AddComponent<Button>();
-        go.AddComponent<Contact>();
+        Contact contact = go.AddComponent<Contact>();
         go.AddComponent<ContactLines>();
+        EventTrigger trigger = go.AddComponent<EventTrigger>();
+        pointer(trigger, EventTriggerType.PointerEnter, contact, "setTextWhite");
+        pointer(trigger, EventTriggerType.PointerUp, contact, "setTextColor");
+        pointer(trigger, EventTriggerType.PointerExit, contact, "setTextColor");
         return go;
     }
 
@@ -218,17 +222,28 @@ public static class ChatScene
         return go;
     }
 
-    /// <summary>A notebook word: a click puts it in the input field.</summary>
+    /// <summary>
+    /// A notebook word: a click puts it in the input field; its "new" marker fades the first time
+    /// the pointer is on it, which lowers its theme's unread count.
+    /// </summary>
     static GameObject wordTemplate()
     {
         GameObject go = Resources.newPrefab("Prefabs/RenviTec/word");
         at(go, 0f, 0f, 280f, 36f);
         Build.text("label", go.transform, string.Empty, 18);
+        GameObject marker = Build.obj("new", go.transform, typeof(Image), typeof(ReceiverColorTo));
+        at(marker, 262f, 12f, 12f, 12f);
+        marker.GetComponent<ReceiverColorTo>().target = Color.clear;
         go.AddComponent<Image>().color = Color.clear;
         Button button = go.AddComponent<Button>();
         StrongWord word = go.AddComponent<StrongWord>();
         colors(word);
         button.onClick.addPersistentListener(word, "click");
+        EventTrigger trigger = go.AddComponent<EventTrigger>();
+        pointer(trigger, EventTriggerType.PointerEnter, word, "setHighlighted");
+        pointer(trigger, EventTriggerType.PointerDown, word, "setPressed");
+        pointer(trigger, EventTriggerType.PointerUp, word, "setNormal");
+        pointer(trigger, EventTriggerType.PointerExit, word, "setNormal");
         return go;
     }
 
@@ -277,6 +292,15 @@ public static class ChatScene
         go.AddComponent<ReceiverRectMoveTo>();
         go.AddComponent<MessagesAnimation>();
         return go;
+    }
+
+    /// <summary>The Inspector's wiring of an event trigger: this pointer event calls the method.</summary>
+    static void pointer(EventTrigger trigger, EventTriggerType id, Component target, string method)
+    {
+        EventTrigger.Entry entry = new EventTrigger.Entry();
+        entry.eventID = id;
+        entry.callback.addPersistentListener(target, method);
+        trigger.triggers.Add(entry);
     }
 
     static void colors(StrongWord word)

@@ -150,6 +150,20 @@ public class ChatTests
     }
 
     [Fact]
+    public void C7_ClickedWordsLowerTheirThemesCountsOnceEachToNone()
+    {
+        string s = play("type prototype", "wait 8", "click content/prototype", "click content/prototype");
+        Assert.Contains("content/Général/unread/count: \"1\"", s);
+        Host.command("click content/badge");
+        Host.command("click Indices");
+        Host.wait(2f);
+        Host.command("click content/badge");
+        s = Host.screen();
+        Assert.DoesNotContain("content/Général/unread", s);
+        Assert.DoesNotContain("content/Indices/unread", s);
+    }
+
+    [Fact]
     public void C8_NotificationsStackScrollAndALinkOpens()
     {
         Application.openedURLs.Clear();

@@ -82,29 +82,29 @@ namespace UnityEngine
 
         /// <summary>
         /// A click on what answers to the name, in screen order: a button, an event trigger, or an
-        /// input field (which takes the focus).
+        /// input field (which takes the focus). The pointer enters, goes down, up and clicks on
+        /// it, as a mouse does.
         /// </summary>
         public static bool click(string name)
         {
             Component target = find(name, go => (Component)go.GetComponent<Button>() ?? (Component)go.GetComponent<EventTrigger>() ?? go.GetComponent<InputField>());
-            Button button = target as Button;
-            if (button != null)
+            if (target == null) return false;
+            InputField field = target as InputField;
+            if (field != null)
             {
-                if (!button.IsInteractable()) return false;
-                button.OnPointerClick(new PointerEventData());
-                frames(1);
+                field.Select();
                 return true;
             }
-            EventTrigger trigger = target as EventTrigger;
+            Button button = target as Button;
+            if (button != null && !button.IsInteractable()) return false;
+            EventTrigger trigger = target.GetComponent<EventTrigger>();
+            PointerEventData pointer = new PointerEventData();
             if (trigger != null)
             {
-                trigger.OnPointerClick(new PointerEventData());
-                frames(1);
-                return true;
+                foreach (EventTriggerType id in new[] { EventTriggerType.PointerEnter, EventTriggerType.PointerDown, EventTriggerType.PointerUp, EventTriggerType.PointerClick }) trigger.execute(id, pointer);
             }
-            InputField field = target as InputField;
-            if (field == null) return false;
-            field.Select();
+            if (button != null) button.OnPointerClick(pointer);
+            frames(1);
             return true;
         }
 
@@ -203,7 +203,7 @@ namespace UnityEngine
                 else if (text != null && !string.IsNullOrEmpty(text.text) && go.GetComponentInParent<InputField>() == null) parts.Add("\"" + text.text.Replace("\n", "\\n") + "\"");
                 Button button = go.GetComponent<Button>();
                 if (button != null) parts.Add("[button" + (button.IsInteractable() ? "" : " disabled") + "]");
-                if (go.GetComponent<EventTrigger>() != null) parts.Add("[link]");
+                if (button == null && go.GetComponent<EventTrigger>() != null) parts.Add("[link]");
                 Dropdown dropdown = go.GetComponent<Dropdown>();
                 if (dropdown != null) parts.Add("[dropdown " + (dropdown.value < dropdown.options.Count ? dropdown.options[dropdown.value].text : dropdown.value.ToString()) + "]");
                 Slider slider = go.GetComponent<Slider>();

@@ -70,12 +70,12 @@ namespace UnityEngine.EventSystems
 
         public List<Entry> triggers = new List<Entry>();
 
-        /// <summary>What a pointer click on this object does.</summary>
-        public void OnPointerClick(PointerEventData eventData)
+        /// <summary>What a pointer event of this kind on this object does.</summary>
+        public void execute(EventTriggerType id, PointerEventData eventData)
         {
             foreach (Entry e in triggers.ToArray())
             {
-                if (e.eventID == EventTriggerType.PointerClick) e.callback.Invoke(eventData);
+                if (e.eventID == id) e.callback.Invoke(eventData);
             }
         }
     }
