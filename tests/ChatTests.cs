@@ -164,6 +164,15 @@ public class ChatTests
     }
 
     [Fact]
+    public void C7_AHiddenThemeCannotBeSelected()
+    {
+        play();
+        Assert.False(Host.click("Lieux"));
+        Host.wait(2f);
+        Assert.Contains("content/prototype/label: \"prototype\"", Host.screen());
+    }
+
+    [Fact]
     public void C8_NotificationsStackScrollAndALinkOpens()
     {
         Application.openedURLs.Clear();

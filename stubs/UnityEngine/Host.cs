@@ -82,13 +82,13 @@ namespace UnityEngine
 
         /// <summary>
         /// A click on what answers to the name, in screen order: a button, an event trigger, or an
-        /// input field (which takes the focus). The pointer enters, goes down, up and clicks on
-        /// it, as a mouse does.
+        /// input field (which takes the focus). Only a raycast target is hit; the pointer enters,
+        /// goes down, up and clicks on it, as a mouse does.
         /// </summary>
         public static bool click(string name)
         {
             Component target = find(name, go => (Component)go.GetComponent<Button>() ?? (Component)go.GetComponent<EventTrigger>() ?? go.GetComponent<InputField>());
-            if (target == null) return false;
+            if (target == null || !raycastTarget(target.gameObject)) return false;
             InputField field = target as InputField;
             if (field != null)
             {
@@ -105,6 +105,22 @@ namespace UnityEngine
             }
             if (button != null) button.OnPointerClick(pointer);
             frames(1);
+            return true;
+        }
+
+        /// <summary>
+        /// Whether a raycast hits the object, as Unity's raycaster decides: its graphic is a raycast
+        /// target and no canvas group over it blocks raycasts.
+        /// </summary>
+        static bool raycastTarget(GameObject go)
+        {
+            if (!go.GetComponent<Graphic>().raycastTarget) return false;
+            for (Transform t = go.transform; t != null; t = t.parent)
+            {
+                CanvasGroup g = t.GetComponent<CanvasGroup>();
+                if (g != null && !g.blocksRaycasts) return false;
+                if (g != null && g.ignoreParentGroups) return true;
+            }
             return true;
         }
 
