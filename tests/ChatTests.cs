@@ -198,7 +198,7 @@ public class ChatTests
         Host.wait(8f);
         string s = Host.screen();
         Assert.Contains("timeline/date: \"14/03/2024 18:00:00\"", s);
-        Assert.Contains("\"Le conseil commence, Thomas. Le prototype est toujours introuvable… et Bastien vient de démissionner. Étrange coïncidence, non ? Vous n'avez relevé aucun indice.<size=12>", s);
+        Assert.Contains("\"Le conseil commence, Thomas Sandmeier. Le prototype est toujours introuvable… et Bastien vient de démissionner. Étrange coïncidence, non ? Vous n'avez relevé aucun indice.<size=12>", s);
         Assert.Contains("list/Igor Chlenski: [button disabled]", s);
         Assert.DoesNotContain("list/Adèle Vasseur", s);
     }
