@@ -210,9 +210,9 @@ public class SearchEngine : MonoBehaviour
             //We shuffle the tiles
             for (int i = numberOfTiles - 1; i >= 0; i--)
             {
-                // The int Range excludes i, so an element never stays in its own slot, and at i ==
-                // 0 it is swapped with itself.
-                int random = UnityEngine.Random.Range(0, i);
+                // The int Range excludes its upper bound, so i + 1 lets an element stay in its own
+                // slot, and at i == 0 it is swapped with itself.
+                int random = UnityEngine.Random.Range(0, i + 1);
                 Punchline tmpPunchline = toReturn[i];
                 toReturn[i] = toReturn[random];
                 toReturn[random] = tmpPunchline;
