@@ -150,6 +150,29 @@ public class ChatTests
     }
 
     [Fact]
+    public void C7_ClickedWordsLowerTheirThemesCountsOnceEachToNone()
+    {
+        string s = play("type prototype", "wait 8", "click content/prototype", "click content/prototype");
+        Assert.Contains("content/Général/unread/count: \"1\"", s);
+        Host.command("click content/badge");
+        Host.command("click Indices");
+        Host.wait(2f);
+        Host.command("click content/badge");
+        s = Host.screen();
+        Assert.DoesNotContain("content/Général/unread", s);
+        Assert.DoesNotContain("content/Indices/unread", s);
+    }
+
+    [Fact]
+    public void C7_AHiddenThemeCannotBeSelected()
+    {
+        play();
+        Assert.False(Host.click("Lieux"));
+        Host.wait(2f);
+        Assert.Contains("content/prototype/label: \"prototype\"", Host.screen());
+    }
+
+    [Fact]
     public void C8_NotificationsStackScrollAndALinkOpens()
     {
         Application.openedURLs.Clear();
@@ -175,7 +198,7 @@ public class ChatTests
         Host.wait(8f);
         string s = Host.screen();
         Assert.Contains("timeline/date: \"14/03/2024 18:00:00\"", s);
-        Assert.Contains("\"Le conseil commence, Thomas. Le prototype est toujours introuvable… et Bastien vient de démissionner. Étrange coïncidence, non ? Vous n'avez relevé aucun indice.<size=12>", s);
+        Assert.Contains("\"Le conseil commence, Thomas Sandmeier. Le prototype est toujours introuvable… et Bastien vient de démissionner. Étrange coïncidence, non ? Vous n'avez relevé aucun indice.<size=12>", s);
         Assert.Contains("list/Igor Chlenski: [button disabled]", s);
         Assert.DoesNotContain("list/Adèle Vasseur", s);
     }
