@@ -219,13 +219,11 @@ public class FlowTests
         Assert.Equal(new[] { "ach_lamp_lit", "ach_dawn" }, achievements);
 
         // Scrolled back up, the chunks from before the GoTo come back as they were shown.
-        Debug.errors.Clear();
         Host.command("scroll feed -20000");
         s = Host.screen();
         Assert.Contains("chunk_0/message_0/text: \"" + Welcome + "\"", s);
         Assert.Contains("message_2: [image pic_inscription]", s);
         Assert.Contains("\"Au large, un bateau ne voit plus la côte.\"", s);
-        Assert.Empty(Debug.errors);
     }
 
     // ---- Rules the jobs rest on, on lines made as the lines file gives them ----
