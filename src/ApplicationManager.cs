@@ -29,7 +29,7 @@ public class ApplicationManager : MonoBehaviour
         {
             _instance = this;
         }
-        else
+        else if (_instance != this)
         {
             DestroyImmediate(gameObject);
             return;

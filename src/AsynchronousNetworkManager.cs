@@ -204,7 +204,7 @@ public class AsynchronousNetworkManager : MonoBehaviour
         {
             _instance = this;
         }
-        else
+        else if(_instance != this)
         {
             // A duplicate removes itself so the persistent instance keeps its IDs and callbacks.
             DestroyImmediate(gameObject);
@@ -362,8 +362,8 @@ public class AsynchronousNetworkManager : MonoBehaviour
 
         if(!string.IsNullOrEmpty(www.error))
         {
-            executeCallbackFailure();
             _errorMessage = www.error;
+            executeCallbackFailure();
         }
         else
         {
@@ -385,9 +385,12 @@ public class AsynchronousNetworkManager : MonoBehaviour
         _onCallbackSuccess = onSuccess;
         _onCallbackFailure = onFailure;
 
+        // With no player there is nothing to remove, so a registration under way is stopped and
+        // success is reported.
         if(_playerID == -1)
         {
             StopCoroutine("addNewPlayerToDataBaseCoroutine");
+            executeCallbackSuccess();
         }
         else
         {

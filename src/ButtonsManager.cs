@@ -45,7 +45,7 @@ public class ButtonsManager : MonoBehaviour
 		{
 			_instance = this;
 		}
-		else
+		else if(_instance != this)
 		{
 			DestroyImmediate(gameObject);
 			return ;

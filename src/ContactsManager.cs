@@ -44,7 +44,7 @@ public class ContactsManager : MonoBehaviour
         {
             m_instance = this;
         }
-        else
+        else if(m_instance != this)
         {
             // A second manager removes itself before Awake fetches anything, so only the first
             // instance is set up.

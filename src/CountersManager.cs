@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class CountersManager : MonoBehaviour
 {
@@ -37,7 +38,7 @@ public class CountersManager : MonoBehaviour
 		{
 			_instance = this;
 		}
-		else
+		else if(_instance != this)
 		{
 			DestroyImmediate(gameObject);
 			return ;
@@ -145,12 +146,15 @@ public class CountersManager : MonoBehaviour
 
 	private float returnFloat(string value)
 	{
-		// A counter name may stand in for a number; otherwise float.Parse throws on text that is
-		// not numeric.
+		// A counter name may stand in for a number, and an empty value counts as 0; otherwise
+		// float.Parse throws on text that is not numeric.
 		if(_counters.ContainsKey(value))
 			return _counters[value].value;
+
+		if(value == string.Empty)
+			return 0f;
 		
-		return float.Parse(value);
+		return float.Parse(value, CultureInfo.InvariantCulture);
 	}
 }
 

@@ -52,7 +52,7 @@ public class Delayer : MonoBehaviour
 		{
 			_instance = this;
 		}
-		else
+		else if(_instance != this)
 		{
 			DestroyImmediate(gameObject);
 			return ;
@@ -138,6 +138,18 @@ public class Delayer : MonoBehaviour
 			_methods.Add(typeof(T).GetMethod(methodName));
 			_parameters.Add(parameters);
 			_times.Add(time);
+
+			// An entry added to an empty queue waits its own time, or for input, before it runs.
+			if(_times.Count == 1)
+			{
+				_deltaTime = time;
+				_timer = 0;
+
+				if(time == -1f)
+				{
+					waitForInput(true);
+				}
+			}
 		}
 	}
 	
@@ -161,8 +173,7 @@ public class Delayer : MonoBehaviour
 
 		if(_objects.Count == 0)
 		{
-			// With an empty queue the timer is held full, so the first entry added runs on the
-			// next frame.
+			// With an empty queue the timer is held full; an entry added then sets its own wait.
 			_timer = _deltaTime;
 			return ;
 		}

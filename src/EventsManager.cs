@@ -30,7 +30,7 @@ public class EventsManager : MonoBehaviour
 		{
 			_instance = this;
 		}
-		else
+		else if(_instance != this)
 		{
 			// Unlike the other managers, only this component is destroyed and its GameObject
 			// stays.

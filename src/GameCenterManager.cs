@@ -29,7 +29,7 @@ public class GameCenterManager : SocialCenterManager
 		{
 			_instance = this;
 		}
-		else
+		else if (_instance != this)
 		{
 			Object.DestroyImmediate(gameObject);
 			return;

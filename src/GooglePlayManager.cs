@@ -27,7 +27,7 @@ public class GooglePlayManager : SocialCenterManager
 		{
 			_instance = this;
 		}
-		else
+		else if (_instance != this)
 		{
 			Object.DestroyImmediate(gameObject);
 			return;

@@ -43,7 +43,7 @@ public class LanguageManager : MonoBehaviour
         {
             _instance = this;
         }
-        else
+        else if (_instance != this)
         {
             DestroyImmediate(gameObject);
             return;

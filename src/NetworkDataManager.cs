@@ -48,7 +48,7 @@ public class NetworkDataManager : MonoBehaviour
         {
             _instance = this;
         }
-        else
+        else if(_instance != this)
         {
             DestroyImmediate(gameObject);
             return;

@@ -42,7 +42,7 @@ public class Notebook : MonoBehaviour
         {
             m_instance = this;
         }
-        else
+        else if(m_instance != this)
         {
             DestroyImmediate(this.gameObject);
             return;
@@ -121,7 +121,7 @@ public class Notebook : MonoBehaviour
                 m_themes[i].list.addWord(word);
             }
         }
-        // If the first theme also lists the word, it is added to its list twice.
+        // If the first theme also lists the word, its list skips it the second time.
         m_themes[0].list.addWord(word);
     }
 

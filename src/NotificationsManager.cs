@@ -39,7 +39,7 @@ public class NotificationsManager : MonoBehaviour
         {
             m_instance = this;
         }
-        else
+        else if(m_instance != this)
         {
             DestroyImmediate(this.gameObject);
             return;

@@ -57,7 +57,7 @@ public class ObjectsPooler : MonoBehaviour
         {
             _instance = this;
         }
-        else
+        else if (_instance != this)
         {
             DestroyImmediate(this.gameObject);
             return;

@@ -35,7 +35,7 @@ public class PlayerName : MonoBehaviour
         {
             m_instance = this;
         }
-        else
+        else if (m_instance != this)
         {
             DestroyImmediate(this.gameObject);
             return;

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Xml;
 using System.Text.RegularExpressions;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Singleton that rewrites markup tags of the form "&lt;word ...&gt;" in dialogue text into rich
@@ -40,7 +41,7 @@ public class RegexManager : MonoBehaviour
         {
             _instance = this;
         }
-        else
+        else if (_instance != this)
         {
             // A second instance removes its whole GameObject, so only the first one's evaluators
             // and pattern are ever used.
@@ -217,7 +218,7 @@ public class RegexManager : MonoBehaviour
                     // between 2 and 5; "sup" and "inf" are strict too.
                     string paramString = fileNode.Attributes["param"].Value;
                     string[] paramParts = paramString.Split(' ');
-                    float paramFloat = float.Parse(paramParts[1]);
+                    float paramFloat = float.Parse(paramParts[1], CultureInfo.InvariantCulture);
                     switch (paramParts[0])
                     {
                         case "eq":
@@ -230,7 +231,7 @@ public class RegexManager : MonoBehaviour
                             if (val < paramFloat) return fileNode.InnerText;
                             break;
                         case "betw":
-                            if (val > paramFloat && val < float.Parse(paramParts[2])) return fileNode.InnerText;
+                            if (val > paramFloat && val < float.Parse(paramParts[2], CultureInfo.InvariantCulture)) return fileNode.InnerText;
                             break;
                     }
                 }

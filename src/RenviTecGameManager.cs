@@ -32,7 +32,7 @@ public class RenviTecGameManager : MonoBehaviour
         {
             m_instance = this;
         }
-        else
+        else if(m_instance != this)
         {
             // A duplicate removes itself before creating a second PlayerInfo.
             DestroyImmediate(gameObject);

@@ -38,7 +38,7 @@ public class RenviTecRegex : MonoBehaviour
         {
             m_instance = this;
         }
-        else
+        else if (m_instance != this)
         {
             DestroyImmediate(this.gameObject);
             return;

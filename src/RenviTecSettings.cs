@@ -44,7 +44,7 @@ public class RenviTecSettings : MonoBehaviour
         {
             m_instance = this;
         }
-        else
+        else if(m_instance != this)
         {
             DestroyImmediate(this.gameObject);
             return;

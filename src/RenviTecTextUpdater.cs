@@ -40,7 +40,7 @@ public class RenviTecTextUpdater : MonoBehaviour
         {
             m_instance = this;
         }
-        else
+        else if(m_instance != this)
         {
             DestroyImmediate(this.gameObject);
             return;

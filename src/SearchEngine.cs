@@ -61,7 +61,7 @@ public class SearchEngine : MonoBehaviour
         {
             _instance = this;
         }
-        else
+        else if (_instance != this)
         {
             // Only the duplicate component is destroyed here, not its GameObject.
             DestroyImmediate(this);

@@ -44,7 +44,7 @@ public class Simulation : MonoBehaviour
         {
             _instance = this;
         }
-        else
+        else if (_instance != this)
         {
             DestroyImmediate(this);
             return;

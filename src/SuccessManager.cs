@@ -34,7 +34,7 @@ public class SuccessManager : MonoBehaviour
 		{
 			_instance = this;
 		}
-		else
+		else if(_instance != this)
 		{
 			DestroyImmediate(gameObject);
 			return ;

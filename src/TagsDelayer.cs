@@ -35,7 +35,7 @@ public class TagsDelayer : MonoBehaviour {
         {
             _instance = this;
         }
-        else
+        else if (_instance != this)
         {
             DestroyImmediate(gameObject);
             return;

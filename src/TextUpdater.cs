@@ -71,7 +71,7 @@ public class TextUpdater : MonoBehaviour
         {
             _instance = this;
         }
-        else
+        else if (_instance != this)
         {
             DestroyImmediate(this);
             return;

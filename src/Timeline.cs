@@ -60,6 +60,11 @@ public class Timeline : MonoBehaviour
     private DateTime m_deadline;
 
     /// <summary>
+    /// The text's own color, which the blink returns to.
+    /// </summary>
+    private Color m_textColor;
+
+    /// <summary>
     /// The text component.
     /// </summary>
     private UnityEngine.UI.Text m_text;
@@ -108,7 +113,7 @@ public class Timeline : MonoBehaviour
         {
             m_instance = this;
         }
-        else
+        else if(m_instance != this)
         {
             // A second Timeline removes itself at once so only one instance drives the date; the
             // return skips setup on the copy.
@@ -140,6 +145,7 @@ public class Timeline : MonoBehaviour
             m_end.second);
         m_text = GetComponentInChildren<UnityEngine.UI.Text>();
         m_text.text = getDate();
+        m_textColor = m_text.color;
 
         // Setup
         m_diff = m_deadline.Ticks - m_datetime.Ticks;
@@ -196,7 +202,7 @@ public class Timeline : MonoBehaviour
     /// <returns>Iterator.</returns>
     private IEnumerator changeAnimation()
     {
-        Color c = m_text.color;
+        Color c = m_textColor;
 
         // Blink the text in a color.
         int number = 6;

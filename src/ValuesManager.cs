@@ -118,7 +118,7 @@ public class ValuesManager : MonoBehaviour
         {
             _instance = this;
         }
-        else
+        else if (_instance != this)
         {
             // A duplicate removes itself straight away so only the first instance survives scene
             // loads.

@@ -46,4 +46,45 @@ public class CoreTests
         Assert.Equal(58f, bounds.x);
         Assert.Equal(50f, bounds.width);
     }
+
+    /// <summary>A script whose Awake reads managers before their own Awake has run.</summary>
+    class ReadsManagersEarly : MonoBehaviour
+    {
+        void Awake()
+        {
+            Assert.NotNull(ButtonsManager.instance);
+            Assert.NotNull(CountersManager.instance);
+            Assert.NotNull(RenviTecGameManager.instance);
+            Assert.NotNull(RenviTecRegex.instance);
+            Assert.NotNull(GameCenterManager.instance);
+            Assert.NotNull(GooglePlayManager.instance);
+        }
+    }
+
+    [Fact]
+    public void AManagerReadBeforeItsAwakeKeepsItselfAndIsSetUp()
+    {
+        GameObject go = new GameObject("managers");
+        go.SetActive(false);
+        go.AddComponent<ReadsManagersEarly>();
+        ButtonsManager buttons = go.AddComponent<ButtonsManager>();
+        CountersManager counters = go.AddComponent<CountersManager>();
+        RenviTecGameManager game = go.AddComponent<RenviTecGameManager>();
+        RenviTecRegex regex = go.AddComponent<RenviTecRegex>();
+        GameCenterManager gameCenter = go.AddComponent<GameCenterManager>();
+        GooglePlayManager googlePlay = go.AddComponent<GooglePlayManager>();
+        go.SetActive(true);
+
+        Assert.Same(buttons, ButtonsManager.instance);
+        Assert.Same(counters, CountersManager.instance);
+        Assert.Same(game, RenviTecGameManager.instance);
+        Assert.Same(regex, RenviTecRegex.instance);
+        Assert.Same(gameCenter, GameCenterManager.instance);
+        Assert.Same(googlePlay, GooglePlayManager.instance);
+        Assert.NotNull(game.player);
+        counters.addCounter("c", "1");
+        regex.addPattern("(^| )zz($| )", new[] { "t" }, false);
+        regex.check("zz", null);
+        Assert.True(game.player.containsTag("t"));
+    }
 }
