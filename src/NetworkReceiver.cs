@@ -128,8 +128,8 @@ public class NetworkReceiver : MonoBehaviour
                 _done = true;
                 GameManager.instance.receivedPunchlines.AddRange(parsedPunchlines);
 
-                // Indexes [0] of the list as a whole, so it picks the oldest received punchline
-                // rather than the one just added.
+                // Played lines leave the head of the list (GameManager.endReceived), so [0] is the
+                // oldest received punchline not yet played.
                 GameManager.instance.selectedPunchline = SearchEngine.instance.punchlines[GameManager.instance.receivedPunchlines[0]];
                 GameManager.instance.switchTurn();
                 AsynchronousNetworkManager.instance.isClosed = closed;

@@ -30,15 +30,7 @@ public class ServerDisconnectionAction : NetworkAction
     /// </summary>
     private void removePlayer()
     {
-        // With no player either, there is nothing to remove.
-        if(AsynchronousNetworkManager.instance.playerID == -1)
-        {
-            onSuccess.Invoke();
-        }
-        else
-        {
-            AsynchronousNetworkManager.instance.removePlayerFromDataBase(onSuccess.Invoke, onFailure.Invoke);
-        }
+        AsynchronousNetworkManager.instance.removePlayerFromDataBase(onSuccess.Invoke, onFailure.Invoke);
     }
 
     #endregion
