@@ -64,13 +64,9 @@ public class Chunk : MonoBehaviour {
 		_dataPath = _dataPath + "/" + System.Guid.NewGuid () + ".dat";
 	}
 
-	void OnDisable(){
-		// Runs on both disable and destroy; the empty check skips chunks whose setup never ran.
-		if (!string.IsNullOrEmpty (_dataPath))
-			File.Delete (_dataPath);
-	}
-
 	void OnDestroy(){
+		// Only on destroy: a disabled chunk comes back hidden and rebuilds from this file. The
+		// empty check skips chunks whose setup never ran.
 		if (!string.IsNullOrEmpty (_dataPath))
 			File.Delete (_dataPath);
 	}

@@ -115,7 +115,7 @@ public class ExtendedText : Text
 
             // Final fix: 
             // The width of the last character isn't included... ( I don't know, really )... so I just add it.
-            containerRect.width += this._characters[startPartIdx].charWidth;
+            containerRect.width += this._characters[Mathf.Min(endPartIdx, endLineIdx)].charWidth;
 
             // -- This is an ugly hack to be relative to the pivot.
             // -- If my pivot is in the center, and I want to get the X position, it should be HALF of the rect transform width + the word X distance

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Xml;
@@ -38,8 +39,8 @@ public class Punchline
 	private static string[] _methodsToDelay;
 	private string _tilesType = "Test";
 	/// <summary>
-	/// Shared by all lines. getDelayerMode reads what the previous effect was, so a background swap
-	/// can change the wait.
+	/// Shared by all lines and cleared when a line is read. getDelayerMode reads the line's last
+	/// such effect, so a background swap can change the wait.
 	/// </summary>
 	private static string _lastEffect = string.Empty;
 
@@ -97,7 +98,7 @@ public class Punchline
 						if (effect["name"].InnerText == "ReturnTo")
 						{
 							// Appends to _children, so a "children" node must come before
-							// "effects" in the XML. Otherwise the old array is null.
+							// "effects" in the XML. Without one, the line has only these.
 							returnToTreatment(effect);
 						}
 						else
@@ -199,7 +200,7 @@ public class Punchline
 		{
 			case "System.Single":
 				float floatValue;
-				if (!float.TryParse(parameterToTest, out floatValue))
+				if (!float.TryParse(parameterToTest, CultureInfo.InvariantCulture, out floatValue))
 				{
 					parameter = null;
 					return false;
@@ -261,7 +262,7 @@ public class Punchline
 			// One child index per line. Each parameter node adds its lines after the existing
 			// children, for example [4, 5] plus "7\n8" gives [4, 5, 7, 8].
 			string[] lines = parameter.InnerText.Split(new char[] { '\n' });
-			int[] oldChildren = _children;
+			int[] oldChildren = _children ?? new int[0];
 			_children = new int[oldChildren.Length + lines.Length];
 			for (int i = 0; i < oldChildren.Length + lines.Length; i++)
 			{
@@ -317,7 +318,7 @@ public class Punchline
 		{
 			// The random roll is taken once, when the line is parsed, and passed in as the last
 			// parameter. Replaying the line reuses the same roll.
-			parameters[parameters.Length - 1] = Random.value.ToString();
+			parameters[parameters.Length - 1] = Random.value.ToString(CultureInfo.InvariantCulture);
 		}
 		if (effectName == "ActivatePoolTags")
 		{
@@ -448,7 +449,7 @@ public class Punchline
 	public void getSpriteFomAddPictureEffect(int index, out string sprite, out float ratio)
 	{
 		sprite = _parameters[index][0].ToString();
-		ratio = float.Parse(_parameters[index][1].ToString());
+		ratio = float.Parse(_parameters[index][1].ToString(), CultureInfo.InvariantCulture);
 	}
 
 	/// <summary>
@@ -459,6 +460,7 @@ public class Punchline
 		// Must be set before any effect runs, because OnlyOneTime reads it.
 		_currentPunchline = this;
 		_inFeed = area == null;
+		_lastEffect = string.Empty;
 		if (!_isNeutral)
 		{
 			TagsDelayer.instance.update();
@@ -739,7 +741,7 @@ public class Punchline
 		string[] channels = color.Split(new char[] { ',' });
 		// The speed argument is 1 / (duration / 2), so 2 s gives a speed of 1. Color is "r,g,b,a"
 		// with float channels, and a duration of 0 gives an infinite speed.
-		PlaneFader.instance.fadeInOut(1f / (duration * 0.5f), new Color(float.Parse(channels[0]), float.Parse(channels[1]), float.Parse(channels[2]), float.Parse(channels[3])), new System.Action(Delayer.instance.restart), false);
+		PlaneFader.instance.fadeInOut(1f / (duration * 0.5f), new Color(float.Parse(channels[0], CultureInfo.InvariantCulture), float.Parse(channels[1], CultureInfo.InvariantCulture), float.Parse(channels[2], CultureInfo.InvariantCulture), float.Parse(channels[3], CultureInfo.InvariantCulture)), new System.Action(Delayer.instance.restart), false);
 	}
 
 	/// <summary>
@@ -789,12 +791,11 @@ public class Punchline
 				CountersManager.instance.getCounterValue(inputs[0], out x);
 				CountersManager.instance.getCounterValue(inputs[1], out y);
 				float radius = Mathf.Sqrt(x * x + y * y);
-				// The half-angle form 2·atan(y/(x+r)) gives degrees in (-180, 180]. For example, x
-				// = 0 and y = 1 gives r = 1 and angle 90. The radius check avoids 0/0 at the
-				// origin, where the angle stays 0.
+				// Atan2 gives degrees in (-180, 180]. For example, x = 0 and y = 1 gives r = 1 and
+				// angle 90, and x = -1 and y = 0 gives 180. At the origin the angle stays 0.
 				if (radius != 0f)
 				{
-					angle = 2f * Mathf.Atan(y / (x + radius)) * Mathf.Rad2Deg;
+					angle = Mathf.Atan2(y, x) * Mathf.Rad2Deg;
 				}
 				CountersManager.instance.setCounter(outputs[0], radius);
 				CountersManager.instance.setCounter(outputs[1], angle);
@@ -849,7 +850,7 @@ public class Punchline
 	public static void AddNotification(string title, string text, string icon, string color)
 	{
 		string[] channels = color.Split(new char[] { ',' });
-		NotificationsManager.instance.addNotif(new Notif(title, text, Resources.Load<Sprite>("Icons/" + icon), new Color(float.Parse(channels[0]), float.Parse(channels[1]), float.Parse(channels[2]), float.Parse(channels[3]))));
+		NotificationsManager.instance.addNotif(new Notif(title, text, Resources.Load<Sprite>("Icons/" + icon), new Color(float.Parse(channels[0], CultureInfo.InvariantCulture), float.Parse(channels[1], CultureInfo.InvariantCulture), float.Parse(channels[2], CultureInfo.InvariantCulture), float.Parse(channels[3], CultureInfo.InvariantCulture))));
 	}
 
 	public static void AddContact(string name)

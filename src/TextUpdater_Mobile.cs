@@ -43,8 +43,9 @@ public class TextUpdater_Mobile : TextUpdater
     {
         base.addNewMessage(text, tilesType, isPunchline, isNeutral, punchlineID);
 
-        // Blank text is dropped after the base call, so it adds no height and starts no chunk.
-        if (text.Trim() == string.Empty)
+        // Missing or blank text is dropped after the base call, so it adds no height and starts no
+        // chunk.
+        if (string.IsNullOrWhiteSpace(text))
         {
             return;
         }
@@ -223,7 +224,7 @@ public class TextUpdater_Mobile : TextUpdater
         {
             yValue += toAdd.rect.size.y + ValuesManager.instance.settings.distanceBetweenButtons;
         }
-        else
+        else if (buttons != null)
         {
             // The gap to the buttons is added only when there are buttons to show, so an empty
             // button block adds nothing.
@@ -243,9 +244,9 @@ public class TextUpdater_Mobile : TextUpdater
         base.resizeAndReplaceScrollRect();
         resizeScrollRect(null, false);
 
-        // Resize without animation first. The rect is moved only if its bottom would sit above the
+        // Resize without animation first. The rect is moved only if its bottom sits below the
         // canvas bottom; it is then shifted so the two line up.
-        if (_transform.anchoredPosition.y - _transform.rect.size.y > _canvas.rect.height)
+        if (_transform.anchoredPosition.y - _transform.rect.size.y > -_canvas.rect.height)
         {
             return;
         }

@@ -88,7 +88,7 @@ public class TextUpdater_PC : TextUpdater
         }
 
         // Only neutral, non-blank messages reach the display, through listeners of onNewMessage.
-        if (isNeutral == false || text.Trim() == string.Empty)
+        if (isNeutral == false || string.IsNullOrWhiteSpace(text))
         {
             return;
         }

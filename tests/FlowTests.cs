@@ -1,6 +1,7 @@
 // The choice scene as example/ builds it, played through the host's commands: jobs F1-F5, then
 // rules of the turns they rest on (SearchEngine, Simulation, Delayer, checkpoints).
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml;
 using UnityEngine;
@@ -151,6 +152,10 @@ public class FlowTests
         Assert.Contains("chunk_4/message_1/text: \"Au large, un bateau ne voit plus la côte.\"", s);
         Assert.DoesNotContain("chunk_0", s);
         Assert.False(Host.find<Chunk>("chunk_0").isVisible());
+        // A hidden chunk switched off and on again keeps its saved messages.
+        GameObject chunk = Host.find<Chunk>("chunk_0").gameObject;
+        chunk.SetActive(false);
+        chunk.SetActive(true);
 
         Host.command("scroll feed -5000");
         s = Host.screen();
@@ -300,6 +305,53 @@ public class FlowTests
         Assert.Same(l[0], GameManager.instance.selectedPunchline);
     }
 
+    [Fact]
+    public void ALineWithNoTextOrChildrenPlaysAndABackgroundSwapPacesOnlyItsOwnLine()
+    {
+        play("solo");
+        XmlDocument doc = new XmlDocument();
+        doc.LoadXml("<punchline><neutral>true</neutral>" + effect("ReturnTo", "1") + "</punchline>");
+        Punchline bare = new Punchline(doc.DocumentElement);
+        Assert.Equal(new[] { 1 }, bare.children);
+        bare.read(null);
+
+        Punchline[] l = lines("<neutral>true</neutral>" + effect("SwapBackground", "bg_lamp_room"), "<neutral>true</neutral>");
+        float delay;
+        l[0].read(null);
+        Assert.Equal(Delayer.Mode.Time, l[0].getDelayerMode(out delay));
+        l[1].read(null);
+        Assert.Equal(Delayer.Mode.Input, l[1].getDelayerMode(out delay));
+    }
+
+    [Fact]
+    public void CountersTakeAnEmptyOrPointDecimalValueAndPolarAnglesCoverTheNegativeAxis()
+    {
+        play("solo");
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+        try
+        {
+            CountersManager.instance.addCounter("half", "0.5");
+            CountersManager.instance.addCounter("none");
+            Assert.Equal(0.5f, counter("half"));
+            Assert.Equal(0f, counter("none"));
+            lines("<neutral>true</neutral>" + effect("ActivateRandomTags", "t", "", "1.0", "Both", "0"))[0].read(null);
+            Assert.True(RenviTecGameManager.instance.player.containsTag("t"));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+
+        CountersManager.instance.addCounter("x", "-2");
+        CountersManager.instance.addCounter("y", "0");
+        CountersManager.instance.addCounter("r");
+        CountersManager.instance.addCounter("a");
+        Punchline.Math("CartesianToPolar", "x\ny", "r\na");
+        Assert.Equal(2f, counter("r"));
+        Assert.Equal(180f, counter("a"));
+    }
+
     public class Calls
     {
         public readonly List<string> done = new List<string>();
@@ -329,6 +381,18 @@ public class FlowTests
         Assert.Equal(new[] { "a", "b" }, calls.done);
         Host.wait(1f);
         Assert.Equal(new[] { "a", "b", "c" }, calls.done);
+
+        // An entry added to the emptied queue waits too: for input, then for its time.
+        d.addMethodToWaitList<Calls>(calls, "run", new object[] { "e" }, Delayer.Mode.Input);
+        Host.wait(1f);
+        Assert.Equal(new[] { "a", "b", "c" }, calls.done);
+        Host.command("click continue");
+        Assert.Equal(new[] { "a", "b", "c", "e" }, calls.done);
+        d.addMethodToWaitList<Calls>(calls, "run", new object[] { "f" }, Delayer.Mode.Time, 1f);
+        Host.wait(0.5f);
+        Assert.Equal(new[] { "a", "b", "c", "e" }, calls.done);
+        Host.wait(0.6f);
+        Assert.Equal(new[] { "a", "b", "c", "e", "f" }, calls.done);
     }
 
     [Fact]

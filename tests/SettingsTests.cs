@@ -53,6 +53,9 @@ public class SettingsTests : IDisposable
         set("Player", "Player02");
         click("Play");
         Host.wait(3f);
+        // A neutral line after player 1's waits for a tap.
+        Host.click("continue");
+        Host.wait(2f);
 
         string s = Host.screen();
         Assert.Contains(new[] { "Qui frappe", "Entrez vite", "(Ne pas ouvrir.)" }, l => s.Contains("chunk_0/message_0/text: \"" + l));
