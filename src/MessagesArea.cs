@@ -249,6 +249,7 @@ public class MessagesArea : MonoBehaviour
 
     private void launchAnimation()
     {
+        StopCoroutine("animationCoroutine");
         m_visibles.Clear();
         foreach(RectTransform rect in m_content)
         {

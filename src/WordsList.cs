@@ -136,7 +136,7 @@ public class WordsList : MonoBehaviour
         m_words.Add(strongWord);
         // The pattern matches the word only as a whole entry bounded by spaces or string ends; its
         // replacement drops the word's spaces.
-        RenviTecRegex.instance.addPattern("(^| )"+word+"($| )", new string[] { word.Replace(" ", string.Empty) }, true);
+        RenviTecRegex.instance.addPattern("(^| )"+System.Text.RegularExpressions.Regex.Escape(word)+"($| )", new string[] { word.Replace(" ", string.Empty) }, true);
         ReceiverRectMoveTo.create(strongWord.gameObject, h);
 
         // If limit reached.

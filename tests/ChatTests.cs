@@ -201,6 +201,16 @@ public class ChatTests
         Assert.Contains("\"Le conseil commence, Thomas Sandmeier. Le prototype est toujours introuvable… et Bastien vient de démissionner. Étrange coïncidence, non ? Vous n'avez relevé aucun indice.<size=12>", s);
         Assert.Contains("list/Igor Chlenski: [button disabled]", s);
         Assert.DoesNotContain("list/Adèle Vasseur", s);
+
+        // A step while the date still blinks in its flash color leaves it in its own color.
+        Build.set(Timeline.instance, "m_animationColor", Color.black);
+        Text date = Timeline.instance.GetComponentInChildren<Text>();
+        Color color = date.color;
+        Timeline.instance.add();
+        Host.wait(0.1f);
+        Timeline.instance.add();
+        Host.wait(3f);
+        Assert.Equal(color, date.color);
     }
 
     [Fact]
