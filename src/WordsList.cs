@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
+using System.Text.RegularExpressions;
 
 /// <summary>
 /// Words list.
@@ -136,7 +137,7 @@ public class WordsList : MonoBehaviour
         m_words.Add(strongWord);
         // The pattern matches the word only as a whole entry bounded by spaces or string ends; its
         // replacement drops the word's spaces.
-        RenviTecRegex.instance.addPattern("(^| )"+System.Text.RegularExpressions.Regex.Escape(word)+"($| )", new string[] { word.Replace(" ", string.Empty) }, true);
+        RenviTecRegex.instance.addPattern("(^| )"+Regex.Escape(word)+"($| )", new string[] { word.Replace(" ", string.Empty) }, true);
         ReceiverRectMoveTo.create(strongWord.gameObject, h);
 
         // If limit reached.
