@@ -59,8 +59,7 @@ public class GameButton : MenuAction
         _button.targetGraphic.color = Color.white;
         _currentPunchline = punchline;
 
-        string tmp = RegexManager.instance.regularExpressionTreatment(punchline.text);
-        _text.text = tmp;
+        _text.text = RegexManager.instance.regularExpressionTreatment(punchline.text);
         _portrait.enabled = false;
 
         // A portrait is shown only when the punchline names who it is spoken to.

@@ -11,7 +11,7 @@ public class GameCenterManager : SocialCenterManager
 		{
 			if (_instance == null)
 			{
-				_instance = Object.FindObjectOfType<GameCenterManager>();
+				_instance = FindObjectOfType<GameCenterManager>();
 				if (_instance == null)
 				{
 					_instance = new GameObject("[GAME_CENTER]").AddComponent<GameCenterManager>();
@@ -31,10 +31,10 @@ public class GameCenterManager : SocialCenterManager
 		}
 		else if (_instance != this)
 		{
-			Object.DestroyImmediate(gameObject);
+			DestroyImmediate(gameObject);
 			return;
 		}
-		Object.DontDestroyOnLoad(gameObject);
+		DontDestroyOnLoad(gameObject);
 		platform = "ios";
 		Application.targetFrameRate = 60;
 		// The banner setting is applied before base.Awake and before authentication.

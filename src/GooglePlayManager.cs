@@ -11,7 +11,7 @@ public class GooglePlayManager : SocialCenterManager
 		{
 			if (_instance == null)
 			{
-				_instance = Object.FindObjectOfType<GooglePlayManager>();
+				_instance = FindObjectOfType<GooglePlayManager>();
 				if (_instance == null)
 				{
 					_instance = new GameObject("[GOOGLE_PLAY]").AddComponent<GooglePlayManager>();
@@ -29,10 +29,10 @@ public class GooglePlayManager : SocialCenterManager
 		}
 		else if (_instance != this)
 		{
-			Object.DestroyImmediate(gameObject);
+			DestroyImmediate(gameObject);
 			return;
 		}
-		Object.DontDestroyOnLoad(gameObject);
+		DontDestroyOnLoad(gameObject);
 		platform = "android";
 		base.Awake();
 		// A missing or unreadable file leaves _data null, and a fresh SocialData is used in that

@@ -118,9 +118,9 @@ public abstract class SocialCenterManager : MonoBehaviour
 		if(!_achievements.ContainsKey(name))
 			return ;
 
-		// Despite its name, this is false only when the matching online achievement already reads
-		// 100 percent, and then nothing is reported.
-		bool isAlreadyReported = true;
+		// False when the matching online achievement already reads 100 percent; then nothing is
+		// reported.
+		bool shouldReport = true;
 
 		for (int i = 0; i < _onlineAchievements.Length; i++) 
 		{
@@ -128,13 +128,13 @@ public abstract class SocialCenterManager : MonoBehaviour
 			{
 				if(_onlineAchievements[i].percentCompleted == 100f)
 				{
-					isAlreadyReported = false;
+					shouldReport = false;
 					break ;
 				}
 			}
 		}
 
-		if(!isAlreadyReported)
+		if(!shouldReport)
 			return ;
 
 		Social.ReportProgress(_achievements[name], 100f, (bool result) =>

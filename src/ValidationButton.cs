@@ -16,7 +16,7 @@ public class ValidationButton : MonoBehaviour
 
     UnityEngine.UI.Button m_button;
 
-    ReceiverCanvasAlpha m_color;
+    ReceiverCanvasAlpha m_canvasAlpha;
 
     #endregion
 
@@ -28,7 +28,7 @@ public class ValidationButton : MonoBehaviour
     private void Awake()
     {
         m_button = GetComponent<UnityEngine.UI.Button>();
-        m_color = GetComponent<ReceiverCanvasAlpha>();
+        m_canvasAlpha = GetComponent<ReceiverCanvasAlpha>();
     }
 
     /// <summary>
@@ -40,12 +40,12 @@ public class ValidationButton : MonoBehaviour
         if(string.IsNullOrEmpty(m_first.text) || string.IsNullOrEmpty(m_last.text))
         {
             m_button.interactable = false;
-            m_color.rewind();
+            m_canvasAlpha.rewind();
         }
         else
         {
             m_button.interactable = true;
-            m_color.play();
+            m_canvasAlpha.play();
         }
     }
 
