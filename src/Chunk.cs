@@ -11,7 +11,7 @@ public class UnityEventRectTransform : UnityEngine.Events.UnityEvent<RectTransfo
 /// file, keeping its height so the feed layout stays stable while hidden.
 /// </summary>
 public class Chunk : MonoBehaviour {
-	private int _messages;
+	private int _messageCount;
 	private float _ySize;
 
 	private RectTransform _rT;
@@ -84,7 +84,7 @@ public class Chunk : MonoBehaviour {
 			text = RegexManager.instance.regularExpressionTreatment (text, ref _featuresToAdd);
 			Vector2 messageInfo;
 			TextUpdater.AnchorType anchor;
-			var rT = _creator.createMessageOfType (null, null, "message_" + _messages, tilesType, text, out messageInfo, out anchor);
+			var rT = _creator.createMessageOfType (null, null, "message_" + _messageCount, tilesType, text, out messageInfo, out anchor);
 
 			deltaSize = 0;
 			if (rT == null)
@@ -127,10 +127,10 @@ public class Chunk : MonoBehaviour {
 			if (_retrievingMessages == null)
 				_retrievingMessages = new List<XMLMessage> (ValuesManager.instance.settings.messagesPerChunk);
 			_retrievingMessages.Add (message);
-			_messages++;
+			_messageCount++;
 			// Saves once the chunk is full or the last received punchline arrives, so a
 			// part-filled final chunk is still written.
-			if (_messages == ValuesManager.instance.settings.messagesPerChunk || GameManager.instance.isLastReceivedPunchline ())
+			if (_messageCount == ValuesManager.instance.settings.messagesPerChunk || GameManager.instance.isLastReceivedPunchline ())
 				saveData ();
 		}
 	}
@@ -142,7 +142,7 @@ public class Chunk : MonoBehaviour {
 		if (!ValuesManager.instance.retrieving) {
 			display ();
 			GameObject newGO = ObjectsPooler.instance.instantiate ("message_template");
-			newGO.name = "message_" + _messages;
+			newGO.name = "message_" + _messageCount;
 			var rT = newGO.GetComponent<RectTransform> ();
 			//set the picture sprite
 			setupPicture (rT, picture);
@@ -176,8 +176,8 @@ public class Chunk : MonoBehaviour {
 			if (_retrievingMessages == null)
 				_retrievingMessages = new List<XMLMessage> (ValuesManager.instance.settings.messagesPerChunk);
 			_retrievingMessages.Add (message);
-			_messages++;
-			if (_messages == ValuesManager.instance.settings.messagesPerChunk || GameManager.instance.isLastReceivedPunchline ())
+			_messageCount++;
+			if (_messageCount == ValuesManager.instance.settings.messagesPerChunk || GameManager.instance.isLastReceivedPunchline ())
 				saveData ();
 		}
 	}
@@ -189,14 +189,14 @@ public class Chunk : MonoBehaviour {
 	/// yields null, the chunk stays empty.
 	/// </summary>
 	private void regenerate(){
-		MessageXMLSerializer serializer = new MessageXMLSerializer();
+		MessageXMLSerializer serializer;
 		DataManager.LoadBinaryData<MessageXMLSerializer> (_dataPath, out serializer);
 		if (serializer == null)
 			return;
 
 		float lastPos = 0f;
 
-		_messages = 0;
+		_messageCount = 0;
 		_lastMessage = null;
 		for (int i = 0; i < serializer.messages.Length; i++) {
 			var rT = ObjectsPooler.instance.instantiate ("message_template").GetComponent<RectTransform> ();
@@ -209,7 +209,7 @@ public class Chunk : MonoBehaviour {
 				punchlineText = RegexManager.instance.regularExpressionTreatment (punchlineText, ref _featuresToAdd);
 				Vector2 messageInfo;
 				TextUpdater.AnchorType anchor;
-				rT = _creator.createMessageOfType (rT.gameObject, null, "message_" + _messages, serializer.messages [i].tiles, punchlineText, out messageInfo, out anchor);
+				rT = _creator.createMessageOfType (rT.gameObject, null, "message_" + _messageCount, serializer.messages [i].tiles, punchlineText, out messageInfo, out anchor);
 				// Uses the same spacing order as addMessage so a rebuilt chunk keeps its earlier
 				// height.
 				lastPos += (int)messageInfo.x;
@@ -222,9 +222,9 @@ public class Chunk : MonoBehaviour {
 				// A picture id holds, dash-separated, a punchline's feed id then the index of its
 				// add-picture effect.
 				var splited = message.punchlineID.Split('-');
-				SearchEngine.instance.getPunchline (splited [0]).getSpriteFomAddPictureEffect (int.Parse (splited [1]), out pictureName, out ratio);
+				SearchEngine.instance.getPunchline (splited [0]).getSpriteFromAddPictureEffect (int.Parse (splited [1]), out pictureName, out ratio);
 				Sprite picture = Resources.Load<Sprite> ("Pictures/" + pictureName);
-				rT.gameObject.name = "message_" + _messages;
+				rT.gameObject.name = "message_" + _messageCount;
 				setupPicture (rT, picture);
 				setMessage (rT, (int)lastPos, TextUpdater.AnchorType.Center, ratio, true);
 				lastPos += rT.rect.height + ValuesManager.instance.settings.distanceBetweenPictures;
@@ -232,7 +232,7 @@ public class Chunk : MonoBehaviour {
 			//event to check for position and size update
 			setupEvents (message);
 
-			_messages++;
+			_messageCount++;
 		}
 		// If the rebuilt height differs from the stored one, resizeChunk passes the change on so
 		// the following chunks move.
@@ -266,12 +266,12 @@ public class Chunk : MonoBehaviour {
 		MessageXMLSerializer serializer = new MessageXMLSerializer ();
 
 		if (!ValuesManager.instance.retrieving) {
-			var tmp = GetComponentsInChildren<FlowMessage> ();
+			var messages = GetComponentsInChildren<FlowMessage> ();
 
-			serializer.messages = new XMLMessage[tmp.Length];
-			for (int i = 0; i < tmp.Length; i++) {
+			serializer.messages = new XMLMessage[messages.Length];
+			for (int i = 0; i < messages.Length; i++) {
 				serializer.messages [i] = new XMLMessage ();
-				tmp [i].returnData (ref serializer.messages [i]);
+				messages [i].returnData (ref serializer.messages [i]);
 			}
 		} else
 			serializer.messages = _retrievingMessages.ToArray ();
@@ -309,12 +309,12 @@ public class Chunk : MonoBehaviour {
 		rT.pivot = anchorsPos;
 		rT.anchoredPosition = Vector2.down * yPos;
 		//shaders
-		var tmpImages = GetComponentsInChildren<Image> ();
-		for (int i = 0; i < tmpImages.Length; i++)
-			tmpImages [i].material = shaderToUse;
-		var tmpTexts = GetComponentsInChildren<Text> ();
-		for (int i = 0; i < tmpTexts.Length; i++)
-			tmpTexts [i].material = shaderToUse;
+		var images = GetComponentsInChildren<Image> ();
+		for (int i = 0; i < images.Length; i++)
+			images [i].material = shaderToUse;
+		var texts = GetComponentsInChildren<Text> ();
+		for (int i = 0; i < texts.Length; i++)
+			texts [i].material = shaderToUse;
 		if (!isPicture) {
 			//effect of bubble written
 			StartCoroutine (specialFeaturesTreatment (rT));
@@ -346,7 +346,7 @@ public class Chunk : MonoBehaviour {
 		//events for message, to update size and position
 		setupEvents (rT.GetComponent<FlowMessage> ());
 		//save data
-		_messages++;
+		_messageCount++;
 		// Saves after every new live message, so the file always matches what is displayed.
 		saveData ();
 	}
@@ -367,21 +367,21 @@ public class Chunk : MonoBehaviour {
 	/// <summary>
 	/// Width is a fraction of the chunk; height is the text's preferred height plus offset.
 	/// </summary>
-	private void resize(RectTransform rT, Text t, float ratio, float offset){
+	private void resize(RectTransform rT, Text text, float ratio, float offset){
 		rT.SetSizeWithCurrentAnchors (RectTransform.Axis.Horizontal, _rT.rect.width * ratio);
-		rT.SetSizeWithCurrentAnchors (RectTransform.Axis.Vertical, t.preferredHeight + offset);
+		rT.SetSizeWithCurrentAnchors (RectTransform.Axis.Vertical, text.preferredHeight + offset);
 	}
 
-	private void resize(RectTransform rT, Image i, float ratio, float offset){
-		float tmpRatio = i.sprite.rect.height / i.sprite.rect.width;
+	private void resize(RectTransform rT, Image image, float ratio, float offset){
+		float aspectRatio = image.sprite.rect.height / image.sprite.rect.width;
 		rT.SetSizeWithCurrentAnchors (RectTransform.Axis.Horizontal, _rT.rect.width * ratio);
-		rT.SetSizeWithCurrentAnchors (RectTransform.Axis.Vertical, rT.rect.width * tmpRatio + offset);
+		rT.SetSizeWithCurrentAnchors (RectTransform.Axis.Vertical, rT.rect.width * aspectRatio + offset);
 	}
 	#endregion
 
 	#region some questions
 	public int messagesNumber(){
-		return _messages;
+		return _messageCount;
 	}
 
 	public void display(){
@@ -394,9 +394,9 @@ public class Chunk : MonoBehaviour {
 	public void hide(){
 		if (!isVisible ())
 			return;
-		var childs = GetComponentsInChildren<FlowMessage> ();
-		for (int i = 0; i < childs.Length; i++) {
-			ObjectsPooler.instance.destroy (childs [i].gameObject);
+		var messages = GetComponentsInChildren<FlowMessage> ();
+		for (int i = 0; i < messages.Length; i++) {
+			ObjectsPooler.instance.destroy (messages [i].gameObject);
 		}
 		_visible = false;
 	}

@@ -30,24 +30,22 @@ public class Kinematic : MonoBehaviour{
 	}
 
 	void Start(){
-		var t = getParent ();
-		var temp = t.gameObject.AddComponent<DestroyKinematic> ();
-		onEnd.AddListener (temp.execute);
+		var root = getRoot ();
+		var destroyer = root.gameObject.AddComponent<DestroyKinematic> ();
+		onEnd.AddListener (destroyer.execute);
 		// The cutscene is found by its root object's name minus "(Clone)"; that name must contain
 		// "(Clone)".
-		_current = SearchEngine.instance.getFirstPunchlineWithTag (t.name.Remove(t.name.IndexOf ("(Clone)")));
+		_current = SearchEngine.instance.getFirstPunchlineWithTag (root.name.Remove(root.name.IndexOf ("(Clone)")));
 		updateCaption ();
 	}
 
 	#region navigation
-	private Transform getParent(){
+	private Transform getRoot(){
 		var t = transform;
-		var parent = t;
 		while (t.parent != null) {
 			t = t.parent;
-			parent = t;
 		}
-		return parent;
+		return t;
 	}
 
 	public void onClick(){
@@ -64,7 +62,7 @@ public class Kinematic : MonoBehaviour{
 		}
 		// When paused, a line tagged with the current part resumes the animation; when not paused,
 		// a line tagged with the next part hides the box to wait for the animation.
-		bool doUpdate = _isPaused ? _current.isTaged (_currentPart.ToString ()) : _current.isTaged ((_currentPart + 1).ToString ());
+		bool doUpdate = _isPaused ? _current.isTagged (_currentPart.ToString ()) : _current.isTagged ((_currentPart + 1).ToString ());
 		if (doUpdate) {
 			if (_isPaused) {
 				_animator.enabled = true;
@@ -82,7 +80,7 @@ public class Kinematic : MonoBehaviour{
 	/// </summary>
 	public void pause(){
 		_currentPart++;
-		if (_current != null && _current.isTaged (_currentPart.ToString ()))
+		if (_current != null && _current.isTagged (_currentPart.ToString ()))
 			updateCaption ();
 		else {
 			_animator.enabled = false;
@@ -114,8 +112,8 @@ public class Kinematic : MonoBehaviour{
 			_receiver.rewind ();
 	}
 
-	private void switchContainer(Punchline p){
-		_text.text = p.text;
+	private void switchContainer(Punchline punchline){
+		_text.text = punchline.text;
 		_caption.SetSizeWithCurrentAnchors (RectTransform.Axis.Vertical, _text.preferredHeight + ValuesManager.instance.settings.kinematicMessageOffset);
 		setActiveContainer (true);
 	}

@@ -368,7 +368,7 @@ public class Punchline
 		_parameters.Add(parameters);
 	}
 
-	public bool isTaged(string tag)
+	public bool isTagged(string tag)
 	{
 		for (int i = 0; i < tags.Length; i++)
 		{
@@ -446,7 +446,7 @@ public class Punchline
 		return _parameters[index][0].ToString();
 	}
 
-	public void getSpriteFomAddPictureEffect(int index, out string sprite, out float ratio)
+	public void getSpriteFromAddPictureEffect(int index, out string sprite, out float ratio)
 	{
 		sprite = _parameters[index][0].ToString();
 		ratio = float.Parse(_parameters[index][1].ToString(), CultureInfo.InvariantCulture);
@@ -601,10 +601,9 @@ public class Punchline
 
 	public static void ActivateRandomTags(string tagsToActivate, string tagsToDeactivate, float percent, string playerToAffect, float randomValue)
 	{
-		float value = randomValue;
 		// The tags apply when the roll is at or below percent. Percent is on the same 0 to 1 scale
 		// as Random.value, so 0.3 fires about 30% of the time.
-		if (value > percent)
+		if (randomValue > percent)
 		{
 			return;
 		}
@@ -865,7 +864,7 @@ public class Punchline
 
 	/// <summary>
 	/// "ID-INDEX" of the effect being played, ID the feed's id of its line: the feed keeps what an
-	/// effect adds by this id, which getTextFromNeutralMessage and getSpriteFomAddPictureEffect read back.
+	/// effect adds by this id, which getTextFromNeutralMessage and getSpriteFromAddPictureEffect read back.
 	/// </summary>
 	private static string effectID()
 	{

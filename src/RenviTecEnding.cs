@@ -14,7 +14,7 @@ public class RenviTecEnding : MonoBehaviour
         Contact c = ContactsManager.instance.getContact("Igor Chlenski");
         for(int i = 0; i < c.lines.punchlines.Length; i++)
         {
-            if(c.lines.punchlines[i].isTaged("Ending"))
+            if(c.lines.punchlines[i].isTagged("Ending"))
             {
                 c.lines.current = c.lines.punchlines[i];
                 c.lines.read();

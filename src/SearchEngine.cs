@@ -137,7 +137,7 @@ public class SearchEngine : MonoBehaviour
     {
         for (int i = 0; i < _punchlines.Length; i++)
         {
-            if (_punchlines[i].isTaged(tag))
+            if (_punchlines[i].isTagged(tag))
                 return _punchlines[i];
         }
         return null;
@@ -150,7 +150,7 @@ public class SearchEngine : MonoBehaviour
 
         for (int i = 0; i < punchlines.Length; i++)
         {
-            if (_punchlines[i].isTaged("Start"))
+            if (_punchlines[i].isTagged("Start"))
                 toReturn.Add(_punchlines[i]);
         }
         return toReturn.ToArray();

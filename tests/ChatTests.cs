@@ -262,6 +262,6 @@ public class ChatTests
         Punchline.AddContact("Nadia Ferhat");
         Host.wait(4f);
         Assert.Single(Host.screen().Split('\n'), l => l.Contains("Vous avez un nouveau contact"));
-        Assert.True(nadia.lines.current.isTaged("Start"));
+        Assert.True(nadia.lines.current.isTagged("Start"));
     }
 }
