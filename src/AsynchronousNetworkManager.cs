@@ -323,11 +323,11 @@ public class AsynchronousNetworkManager : MonoBehaviour
 
         if(string.IsNullOrEmpty(www.error))
         {
-            bool isExist;
+            bool playerExists;
             // The server must answer "true" or "false"; any other body counts as a failure.
-            if(bool.TryParse(www.text, out isExist))
+            if(bool.TryParse(www.text, out playerExists))
             {
-                if(isExist)
+                if(playerExists)
                 {
                     executeCallbackSuccess();
                 }
@@ -608,11 +608,11 @@ public class AsynchronousNetworkManager : MonoBehaviour
     /// <summary>
     /// Retrieves contacts from start.
     /// </summary>
-    /// <param name="onSucess">On success.</param>
+    /// <param name="onSuccess">On success.</param>
     /// <param name="onFailure">On failure.</param>
-    public void retrievePunchlinesFromStart(Action onSucess, Action onFailure)
+    public void retrievePunchlinesFromStart(Action onSuccess, Action onFailure)
     {
-        _onCallbackSuccess = onSucess;
+        _onCallbackSuccess = onSuccess;
         _onCallbackFailure = onFailure;
         StartCoroutine("retrievePunchlinesFromStartCoroutine");
     }

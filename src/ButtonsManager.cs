@@ -102,8 +102,7 @@ public class ButtonsManager : MonoBehaviour
 			_buttons[i].deactivate(false);
 		}
 		
-		RectTransform thisRect = GetComponent<RectTransform>();
-		thisRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, (height + 10) * ValuesManager.instance.settings.maxSentencesNumber);
+		_rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, (height + 10) * ValuesManager.instance.settings.maxSentencesNumber);
 	}
 
 	public void firstOfflineUpdate()
@@ -389,8 +388,7 @@ public class ButtonsManager : MonoBehaviour
 			totalHeight += _buttons[i].resize() + ValuesManager.instance.settings.distanceBetweenButtons;
 		}
 		
-		RectTransform thisRect = GetComponent<RectTransform>();
-		thisRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, totalHeight + ValuesManager.instance.settings.distanceBetweenPictures);
+		_rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, totalHeight + ValuesManager.instance.settings.distanceBetweenPictures);
 	}
 	
 	public bool areButtonsDeactivate()

@@ -1,11 +1,9 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 public class Counter {
 	public string name;
 	public string symbol;
 	public int value;
-	private static Dictionary<string, int> bg;
 
 	public Counter(){ }
 

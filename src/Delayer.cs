@@ -97,7 +97,7 @@ public class Delayer : MonoBehaviour
 	/// <summary>
 	/// modeValue must be given for Mode.Time; an unparsable value drops the entry silently.
 	/// </summary>
-	public void addMethodToWaitList<T>(object o, string methodName, object[] parameters, Mode mode, object modeValue = null, bool rightAfter = false, int insertionIndex = 1)
+	public void addMethodToWaitList<T>(object target, string methodName, object[] parameters, Mode mode, object modeValue = null, bool rightAfter = false, int insertionIndex = 1)
 	{
 		float time = 0f;
 		
@@ -117,7 +117,7 @@ public class Delayer : MonoBehaviour
 		{
 			// Insert index 1 by default puts the entry right after the current head; index 0 makes
 			// it the head at once.
-			_objects.Insert(insertionIndex, o);
+			_objects.Insert(insertionIndex, target);
 			_methods.Insert(insertionIndex, typeof(T).GetMethod(methodName));
 			_parameters.Insert(insertionIndex, parameters);
 			_times.Insert(insertionIndex, time);
@@ -134,7 +134,7 @@ public class Delayer : MonoBehaviour
 		}
 		else
 		{
-			_objects.Add(o);
+			_objects.Add(target);
 			_methods.Add(typeof(T).GetMethod(methodName));
 			_parameters.Add(parameters);
 			_times.Add(time);

@@ -85,14 +85,10 @@ public class ExtendedText : Text
                     }
                 }
 
-                // Characters with a NaN width are skipped; the inner comparison is always false
-                // for NaN.
+                // Characters with a NaN width are skipped.
                 if (float.IsNaN(this._characters[charIdx].charWidth))
                 {
-                    if ((this._characters[charIdx].charWidth < 1) == false)
-                    {
-                        continue;
-                    }
+                    continue;
                 }
 
                 containerRect.x += this._characters[charIdx].charWidth;
@@ -104,10 +100,7 @@ public class ExtendedText : Text
             {
                 if (float.IsNaN(this._characters[charIdx].charWidth))
                 {
-                    if ((this._characters[charIdx].charWidth < 1) == false)
-                    {
-                        continue;
-                    }
+                    continue;
                 }
 
                 containerRect.width += this._characters[charIdx].charWidth;

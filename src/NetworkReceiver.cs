@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 
 /// <summary>
 /// Network receiver.
@@ -13,8 +12,6 @@ public class NetworkReceiver : MonoBehaviour
     private bool _done;
 
     private bool _canLaunchCoroutine = true;
-
-    private AsynchronousNetworkManager _instance;
 
     #endregion
 
@@ -109,20 +106,20 @@ public class NetworkReceiver : MonoBehaviour
                     return;
                 }
 
-                string[] punchLines = utterances[0].Split(',');
-                int punchlinesCount = SearchEngine.instance.punchlines.Count();
+                string[] punchlineIds = utterances[0].Split(',');
+                int punchlinesCount = SearchEngine.instance.punchlines.Length;
                 List<int> parsedPunchlines = new List<int>();
-                for(int i = 0; i < punchLines.Length; ++i)
+                for(int i = 0; i < punchlineIds.Length; ++i)
                 {
-                    int punchline;
+                    int punchlineIndex;
                     // Each ID must index into the known punchlines; one bad entry drops the whole
                     // message.
-                    if(!int.TryParse(punchLines[i], out punchline) || punchline < 0 || punchline >= punchlinesCount)
+                    if(!int.TryParse(punchlineIds[i], out punchlineIndex) || punchlineIndex < 0 || punchlineIndex >= punchlinesCount)
                     {
                         _done = false;
                         return;
                     }
-                    parsedPunchlines.Add(punchline);
+                    parsedPunchlines.Add(punchlineIndex);
                 }
 
                 _done = true;
@@ -144,8 +141,8 @@ public class NetworkReceiver : MonoBehaviour
     public void updatePlayersTags(string tags)
     {
         // Expects at least two fields separated by '|'; fewer fields throw an exception.
-        string[] tab = tags.Split('|');
-        GameManager.instance.player01.setTags(tab[0]);
-        GameManager.instance.player02.setTags(tab[1]);
+        string[] playerTags = tags.Split('|');
+        GameManager.instance.player01.setTags(playerTags[0]);
+        GameManager.instance.player02.setTags(playerTags[1]);
     }
 }

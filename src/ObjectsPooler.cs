@@ -79,7 +79,7 @@ public class ObjectsPooler : MonoBehaviour
 
             for (int j = 0; j < _pools[i].instancesNumber; j++)
             {
-                _objects[i].Add(Instantiate(_pools[i].prefab) as GameObject);
+                _objects[i].Add(Instantiate(_pools[i].prefab));
                 _objects[i][j].transform.SetParent(transform);
                 _objects[i][j].SetActive(false);
             }
@@ -139,7 +139,7 @@ public class ObjectsPooler : MonoBehaviour
 
         for (int j = 0; j < _pools[index].instancesNumber; j++)
         {
-            _objects[index].Add(Instantiate(_pools[index].prefab) as GameObject);
+            _objects[index].Add(Instantiate(_pools[index].prefab));
             _objects[index][_objects[index].Count - 1].transform.SetParent(transform);
             _objects[index][_objects[index].Count - 1].SetActive(false);
         }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 
 /// <summary>
 /// The tag set of one player. Tag order follows insertion, and a tag is never added twice by
@@ -35,9 +34,7 @@ public class PlayerInfo
 
 	public void copyTagsFrom(List<string> tagsToAdd)
 	{
-		string[] copy = new string[tagsToAdd.Count];
-		tagsToAdd.CopyTo(copy);
-		_activeTags = copy.ToList();
+		_activeTags = new List<string>(tagsToAdd);
 	}
 
 	public void removeTag(string tag)

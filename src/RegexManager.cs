@@ -12,9 +12,9 @@ public class RegexManager : MonoBehaviour
 {
     private static RegexManager _instance;
 
-    private string _input;
-    private System.Text.RegularExpressions.MatchEvaluator _evaluator;
-    private System.Text.RegularExpressions.MatchEvaluator _ligthEvaluator;
+    private string _tagPattern;
+    private MatchEvaluator _evaluator;
+    private MatchEvaluator _lightEvaluator;
     private List<SpecialMessageFeature> _featuresToAdd;
     
     /// <summary>
@@ -50,10 +50,10 @@ public class RegexManager : MonoBehaviour
         }
 
         _evaluator = new MatchEvaluator(getTextAndFeatures);
-        _ligthEvaluator = new MatchEvaluator(getText);
+        _lightEvaluator = new MatchEvaluator(getText);
         // Only tags whose lowercase/digit name is followed by a space match, e.g. "<coded key>"; a
         // bare "<b>" or "</color>" is left untouched.
-        _input = "<[a-z0-9]+" + Regex.Escape(" ") + "[^>]*>";
+        _tagPattern = "<[a-z0-9]+" + Regex.Escape(" ") + "[^>]*>";
     }
 
     /// <summary>
@@ -62,7 +62,7 @@ public class RegexManager : MonoBehaviour
     /// </summary>
     public string regularExpressionTreatment(string text)
     {
-        text = Regex.Replace(text, _input, _ligthEvaluator);
+        text = Regex.Replace(text, _tagPattern, _lightEvaluator);
         return text;
     }
     /// <summary>
@@ -73,7 +73,7 @@ public class RegexManager : MonoBehaviour
     {
         featuresToAdd.Clear();
         _featuresToAdd = featuresToAdd;
-        text = Regex.Replace(text, _input, _evaluator);
+        text = Regex.Replace(text, _tagPattern, _evaluator);
 
         // Strips the space inside guillemets, so "« word »" becomes "«word»".
         while (text.Contains("« ")) //\u00AB
@@ -131,8 +131,8 @@ public class RegexManager : MonoBehaviour
                 string[] allTexts = match.Value.Split('"')[1].Split('|');
                 // The int overload of Random.Range excludes the maximum, so the index stays within
                 // the array.
-                int textToReturn = Random.Range(0, allTexts.Length);
-                return allTexts[textToReturn];
+                int index = Random.Range(0, allTexts.Length);
+                return allTexts[index];
             case "<player1":
                 // Quoted text is shown to player one only; player two gets nothing. The next case
                 // is the mirror image.
@@ -191,10 +191,10 @@ public class RegexManager : MonoBehaviour
 			parameter = parameter.Substring(0,parameter.Length-1);
 
         // "Counter:name" or "Tag:name"; only the first comma-separated name is used.
-        string[] cases = parameter.Split(':');
-        string[] varParts = cases[1].Split(',');
+        string[] kindAndNames = parameter.Split(':');
+        string[] varParts = kindAndNames[1].Split(',');
 
-        switch (cases[0])
+        switch (kindAndNames[0])
         {
             case "Counter":
                 float val = -1;
@@ -291,7 +291,7 @@ public class RegexManager : MonoBehaviour
                 CountersManager.instance.getCounterValue(counterKey, out counterValue);
                 return counterValue.ToString();
             case "<strong":
-                string strongPart = match.Value.Split(' ')[1];
+                string strongPart = parts[1];
                 if (strongPart[strongPart.Length - 1] == '>')
                     strongPart = strongPart.Substring(0, strongPart.Length - 1);
                 return "<color=#FF4C4CFF>" + strongPart + "</color>";
@@ -343,7 +343,7 @@ public class SpecialMessageFeature
                 addTrigger(rT.GetComponentInChildren<ExtendedText>(), (string)parameters[0], UnityEngine.EventSystems.EventTriggerType.PointerClick).callback.AddListener((eventData) => { CodedWordsManager.instance.SetTrad((string)parameters[1], -1); });
                 break;
             case Features.Strong:
-                addButton(rT.GetComponentInChildren<ExtendedText>(), (string)parameters[1]).onClick.AddListener(() => { PlayerInput pI = Object.FindObjectOfType<PlayerInput>();pI.field.text = (string)parameters[0]; });
+                addButton(rT.GetComponentInChildren<ExtendedText>(), (string)parameters[1]).onClick.AddListener(() => { PlayerInput playerInput = Object.FindObjectOfType<PlayerInput>();playerInput.field.text = (string)parameters[0]; });
                 // Every strong keyword also goes into the notebook when it is applied.
                 Notebook.instance.addWord((string)parameters[0]);
                 break;
@@ -374,10 +374,10 @@ public class SpecialMessageFeature
         rT.gameObject.AddComponent<CanvasGroup>().ignoreParentGroups = true;
 
         //Trigger
-        UnityEngine.EventSystems.EventTrigger et = rT.gameObject.AddComponent<UnityEngine.EventSystems.EventTrigger>();
+        UnityEngine.EventSystems.EventTrigger eventTrigger = rT.gameObject.AddComponent<UnityEngine.EventSystems.EventTrigger>();
         UnityEngine.EventSystems.EventTrigger.Entry pointerEntry = new UnityEngine.EventSystems.EventTrigger.Entry();
         pointerEntry.eventID = triggerType;
-        et.triggers.Add(pointerEntry);
+        eventTrigger.triggers.Add(pointerEntry);
         return pointerEntry;
     }
 
@@ -401,7 +401,6 @@ public class SpecialMessageFeature
         rT.gameObject.AddComponent<CanvasGroup>().ignoreParentGroups = true;
 
         //Trigger
-        UnityEngine.UI.Button button = rT.gameObject.AddComponent<UnityEngine.UI.Button>();
-        return button;
+        return rT.gameObject.AddComponent<UnityEngine.UI.Button>();
     }
 }

@@ -50,10 +50,10 @@ public class TextUpdater_Mobile : TextUpdater
             return;
         }
 
-        int yValue = 0;
+        int deltaSize;
 
-        getChunk().addMessage(text, tilesType, isPunchline, isNeutral, punchlineID, out yValue);
-        updateRect(yValue);
+        getChunk().addMessage(text, tilesType, isPunchline, isNeutral, punchlineID, out deltaSize);
+        updateRect(deltaSize);
     }
     public override void addNewPicture(Sprite picture, float ratio, string punchlineID)
     {
@@ -64,17 +64,17 @@ public class TextUpdater_Mobile : TextUpdater
             return;
         }
 
-        int yValue = 0;
-        getChunk().addPicture(picture, ratio, punchlineID, out yValue);
-        updateRect(yValue);
+        int deltaSize;
+        getChunk().addPicture(picture, ratio, punchlineID, out deltaSize);
+        updateRect(deltaSize);
     }
     /// <summary>
     /// The order matters: the container must be resized before the buttons are placed, because they
     /// sit just under its bottom edge.
     /// </summary>
-    private void updateRect(float yValue)
+    private void updateRect(float deltaSize)
     {
-        _yValue += yValue;
+        _yValue += deltaSize;
         _punchlinesContainer.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _yValue);
 
         updateButtonsPosition();

@@ -59,10 +59,10 @@ public class TextUpdater_PC : TextUpdater
 
         if (waitingFeedback == null)
         {
-            Transform tmp = _message.FindChild("wait");
-            if (tmp != null)
+            Transform wait = _message.FindChild("wait");
+            if (wait != null)
             {
-                waitingFeedback = tmp.GetComponent<RectTransform>();
+                waitingFeedback = wait.GetComponent<RectTransform>();
                 waitingFeedback.gameObject.SetActive(false);
             }
         }

@@ -22,7 +22,7 @@ public class ValuesManagerSettings : ScriptableObject
     [Header("Game Settings")]
     public string currentFile = "Test";
     /// <summary>
-    /// Read elsewhere; the shown code does not use it.
+    /// How many choice buttons are built; the buttons area is sized for this many.
     /// </summary>
     public int maxSentencesNumber = 10;
     public int sentencesNumber = 3;

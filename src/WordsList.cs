@@ -157,7 +157,7 @@ public class WordsList : MonoBehaviour
     /// </summary>
     public void reorganize()
     {
-        // Simple bubble sort
+        // Simple selection sort
         for(int i = 0; i < m_words.Count; ++i)
         {
             // Each pass moves the smallest remaining word to position i, so the list ends up in
