@@ -37,7 +37,7 @@ public class CodedWordsManager : MonoBehaviour
 		loadWords();
 	}
 
-	private string syllable = "ActtisrifkomAlmnalkilgulAneldurmanAsalmtelsemAvoensumAzalcerzocBarraxamgalBarsulendelaBartardagrisBilkesgulrylBrourtalnalCamadkessavCormimnogtarCronbanlephinDanarbkilbonDanrishbanmasDuradbartroDurkurkilkarEladargamondElajacamkessEramrintarFedineholmasFedtalalaronFirmerbriltaGalsenxedanGamthfiramGanyinnogtelGloglikomwatGlohokomxGohtopguldurHolmurylvarHonkarjosenIlinemelsemIneyatarrutIsakcrontopIsfedalmjaJoraxborbKalbelnikbilKesasgessrylKessbanonenLanbrilkilantLeonunphiLexantrylLidtessdormanLorkombakkarLoruntrosnogMimalmyinholMimzalumkarMusjolbakNabmelvarmimNicerrishtopNikmerineiNogendthalNubsengallidNuzocantakOmonelvoOndmasoorifOnwatsavimOoasjumumOobinankamOrdArblidasphiOrdArbvalnogbinOrdKamtessmanadOrdNalzalwatgalOrdRinjumkammusOrdUngallorlanOrisjumphiOumglikarPhilanzeluPinookadarRessenmelssRinnalelagulRishhotatalaRishlidrinlanRishomgessrifRoncajumooRylsemnaldanRyltromyrbelSavzelakvoSelpinakniSemleslusbonSulyinnablanTahonkarraxTalanborgloTartalcalerTatphinrishonTattantardarTopkedorcomTopverholerUkurtanvoUladonddarUlkamkagliVarbanelnikVarkaglionVarnatvolidXbakgalrutXebaknabrylXelecortalXmuskarbonZelantrosphin";
+	private string syllables = "ActtisrifkomAlmnalkilgulAneldurmanAsalmtelsemAvoensumAzalcerzocBarraxamgalBarsulendelaBartardagrisBilkesgulrylBrourtalnalCamadkessavCormimnogtarCronbanlephinDanarbkilbonDanrishbanmasDuradbartroDurkurkilkarEladargamondElajacamkessEramrintarFedineholmasFedtalalaronFirmerbriltaGalsenxedanGamthfiramGanyinnogtelGloglikomwatGlohokomxGohtopguldurHolmurylvarHonkarjosenIlinemelsemIneyatarrutIsakcrontopIsfedalmjaJoraxborbKalbelnikbilKesasgessrylKessbanonenLanbrilkilantLeonunphiLexantrylLidtessdormanLorkombakkarLoruntrosnogMimalmyinholMimzalumkarMusjolbakNabmelvarmimNicerrishtopNikmerineiNogendthalNubsengallidNuzocantakOmonelvoOndmasoorifOnwatsavimOoasjumumOobinankamOrdArblidasphiOrdArbvalnogbinOrdKamtessmanadOrdNalzalwatgalOrdRinjumkammusOrdUngallorlanOrisjumphiOumglikarPhilanzeluPinookadarRessenmelssRinnalelagulRishhotatalaRishlidrinlanRishomgessrifRoncajumooRylsemnaldanRyltromyrbelSavzelakvoSelpinakniSemleslusbonSulyinnablanTahonkarraxTalanborgloTartalcalerTatphinrishonTattantardarTopkedorcomTopverholerUkurtanvoUladonddarUlkamkagliVarbanelnikVarkaglionVarnatvolidXbakgalrutXebaknabrylXelecortalXmuskarbonZelantrosphin";
 
 	public void loadWords()
 	{
@@ -96,7 +96,7 @@ public class CodedWordsManager : MonoBehaviour
 		return _words.words[index].trad;
 	}
 
-	public void SetTrad(string word, int trad)
+	public void SetTrad(string word, int choiceIndex)
 	{
 		int index = getWordIndex(word);
 
@@ -105,30 +105,30 @@ public class CodedWordsManager : MonoBehaviour
 			return ;
 		}
 
-		// trad must be a valid index into this word's choices, or this throws.
-		_words.words[index].trad = _words.words[index].choices[trad];
+		// choiceIndex must be a valid index into this word's choices, or this throws.
+		_words.words[index].trad = _words.words[index].choices[choiceIndex];
 	}
 
 	private string generateCodedWord()
 	{
 		// Random.Range with ints excludes the top value: 2 to 4 syllables, and a hyphen comes
-		// before the last one only when j is 1.
-		int i = Random.Range(2, 5), j = Random.Range(0, 6);
+		// before the last one only when hyphenRoll is 1.
+		int syllablesLeft = Random.Range(2, 5), hyphenRoll = Random.Range(0, 6);
 		string res = string.Empty;
 
-		for(;i>0;i--)
+		for(;syllablesLeft>0;syllablesLeft--)
 		{
-			if(j == 1 && i == 1)
+			if(hyphenRoll == 1 && syllablesLeft == 1)
 			{
 				res += "-";
 			}
 
-			int x = Random.Range(0, 100);
-			// x runs from 0 to 297, so each pick is one of the first 100 three-letter slices of
-			// syllable.
-			x = x*3;
+			int start = Random.Range(0, 100);
+			// start runs from 0 to 297, so each pick is one of the first 100 three-letter slices of
+			// syllables.
+			start = start*3;
 
-			res += syllable.Substring(x, 3);
+			res += syllables.Substring(start, 3);
 		}
 
 		return res.ToUpper();

@@ -41,19 +41,19 @@ public class Contact : MonoBehaviour
         m_rectTransform = GetComponent<RectTransform>();
         m_lines = GetComponent<ContactLines>();
         
-        Transform tmp = m_rectTransform.FindChild("name");
-        if(tmp != null) m_nameT = tmp.GetComponent<Text>();
+        Transform child = m_rectTransform.FindChild("name");
+        if(child != null) m_nameT = child.GetComponent<Text>();
         
-        tmp = m_rectTransform.FindChild("desc");
-        if(tmp != null) m_descT = tmp.GetComponent<Text>();
+        child = m_rectTransform.FindChild("desc");
+        if(child != null) m_descT = child.GetComponent<Text>();
         
-        tmp = m_rectTransform.FindChild("icon");
-        if(tmp != null) m_iconI = tmp.GetComponent<Image>();
+        child = m_rectTransform.FindChild("icon");
+        if(child != null) m_iconI = child.GetComponent<Image>();
         
         // The unread badge child is required: without it m_unread stays null and the next line
         // throws.
-        tmp = m_rectTransform.FindChild("unread");
-        if(tmp != null) m_unread = tmp.gameObject;
+        child = m_rectTransform.FindChild("unread");
+        if(child != null) m_unread = child.gameObject;
         m_unreadT = m_unread.GetComponentInChildren<Text>();
         m_unreadT.text = "0";
         m_unread.SetActive(false);
@@ -189,11 +189,11 @@ public class Contact : MonoBehaviour
         }
 
         m_answers = new string[node["answers"].ChildNodes.Count];
-        int c = 0;
-        foreach(XmlNode nd in node["answers"])
+        int index = 0;
+        foreach(XmlNode answer in node["answers"])
         {
-            m_answers[c] = nd.InnerText;
-            c++;
+            m_answers[index] = answer.InnerText;
+            index++;
         }
 
         write();
@@ -205,23 +205,22 @@ public class Contact : MonoBehaviour
     /// </summary>
     public string initial()
     {
-        string[] names = m_name.Split(' ');
-        string res = string.Empty;
+        string[] words = m_name.Split(' ');
+        string initials = string.Empty;
 
-        for(int i = 0; i < names.Length; i++)
+        for(int i = 0; i < words.Length; i++)
         {
-            res += names[i][0].ToString() + names[i][1].ToString();
+            initials += words[i][0].ToString() + words[i][1].ToString();
         }
 
-        return res.ToLower();
+        return initials.ToLower();
     }
 
     public string returnGenericAnswer()
     {
         // The upper bound of the int Random.Range is exclusive, so every index is valid; an empty
         // answers list throws.
-        int ri = Random.Range(0, m_answers.Length);
-        return m_answers[ri];
+        return m_answers[Random.Range(0, m_answers.Length)];
     }
 
     private void write()

@@ -74,14 +74,14 @@ public class ContactsManager : MonoBehaviour
         int i = 0;
 
         //Instanciation
-        foreach(XmlNode nd in contacts)
+        foreach(XmlNode node in contacts)
         {
-            GameObject instance = Instantiate<GameObject>(template);
-            m_contacts[i] = instance.GetComponent<Contact>();
-            instance = Instantiate<GameObject>(messagesTemplate);
+            GameObject contactObject = Instantiate<GameObject>(template);
+            m_contacts[i] = contactObject.GetComponent<Contact>();
+            GameObject areaObject = Instantiate<GameObject>(messagesTemplate);
             // Each contact gets its own MessagesArea instance, linked in both directions just
             // below.
-            m_contacts[i].setData(nd, instance.GetComponent<MessagesArea>());
+            m_contacts[i].setData(node, areaObject.GetComponent<MessagesArea>());
             
             m_contacts[i].gameObject.name = m_contacts[i].contactName;
             m_contacts[i].rectTransform.SetParent(m_rectTransform);
@@ -167,16 +167,16 @@ public class ContactsManager : MonoBehaviour
         return null;
     }
 
-    public void hideAllContacts(Contact exp)
+    public void hideAllContacts(Contact kept)
     {
         for(int i = 0; i < m_contacts.Length; i++)
         {
-            if(m_contacts[i] != exp)
+            if(m_contacts[i] != kept)
             {
                 m_contacts[i].gameObject.SetActive(false);
             }
         }
-        // Any active contact's name matches exp, so the passed contact stays visible and moves to
+        // Any active contact's name matches kept, so the passed contact stays visible and moves to
         // the top.
         reorganize();
     }
@@ -223,10 +223,10 @@ public class ContactsManager : MonoBehaviour
     }
 
     /*The "animate" parameter says if we want an animation for all contacts
-     *The "expection" parameter says is we don't want an animation for an unique contact*/
-    private void reorganize(bool animate = false, Contact expection = null)
+     *The "placedDirectly" parameter says if we don't want an animation for an unique contact*/
+    private void reorganize(bool animate = false, Contact placedDirectly = null)
     {
-        int h = 0;
+        int totalHeight = 0;
         for(int i = 0; i < m_contacts.Length; i++)
         {
             if(!m_contacts[i].gameObject.activeSelf)
@@ -240,27 +240,27 @@ public class ContactsManager : MonoBehaviour
             }
             else
             {
-                if(!animate || m_contacts[i] == expection)
+                if(!animate || m_contacts[i] == placedDirectly)
                 {
-                    m_contacts[i].rectTransform.anchoredPosition = new Vector2(0.0f, -h); 
+                    m_contacts[i].rectTransform.anchoredPosition = new Vector2(0.0f, -totalHeight); 
                 }
                 else
                 {
                     Hashtable ht = new Hashtable();
                     // ReceiverRectMoveAdd takes a relative offset, so the current position is
                     // subtracted from the slot.
-                    ht.Add("target", new Vector2(0.0f, -h) - m_contacts[i].rectTransform.anchoredPosition);
+                    ht.Add("target", new Vector2(0.0f, -totalHeight) - m_contacts[i].rectTransform.anchoredPosition);
                     ht.Add("speed", 5.0f);
                     ht.Add("curve", AnimationCurve.EaseInOut(0.0f, 0.0f, 1.0f, 1.0f));
                     ReceiverRectMoveAdd.create(m_contacts[i].gameObject, ht);
                 }
                 
                 // Running height plus spacing; the sum becomes the content height for scrolling.
-                h += (int)m_contacts[i].rectTransform.rect.height + RenviTecSettings.instance.contactOffset;
+                totalHeight += (int)m_contacts[i].rectTransform.rect.height + RenviTecSettings.instance.contactOffset;
             }
         }
         
-        m_rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, h);
+        m_rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, totalHeight);
     }
 
     public void search(string value)

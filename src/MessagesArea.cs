@@ -18,10 +18,10 @@ public class MessagesArea : MonoBehaviour
         public List<SpecialMessageFeature> features;
         public Action callback;
 
-        public MessageInfo(RectTransform transform, TextUpdater.AnchorType anchor, Vector2 delta,
+        public MessageInfo(RectTransform message, TextUpdater.AnchorType anchor, Vector2 delta,
                            List<SpecialMessageFeature> features, Action callback)
         {
-            this.message = transform;
+            this.message = message;
             this.anchor = anchor;
             this.delta = delta;
             this.features = features;

@@ -75,8 +75,8 @@ public class Notebook : MonoBehaviour
         int i = 0;
         foreach (XmlNode node in docNode)
         {
-            GameObject obj = Instantiate(m_template);
-            WordsList wordsList = obj.GetComponentInChildren<WordsList>();
+            GameObject listObject = Instantiate(m_template);
+            WordsList wordsList = listObject.GetComponentInChildren<WordsList>();
 
             wordsList.parent.SetParent(m_listsParent);
             wordsList.parent.anchoredPosition3D = Vector3.zero;
@@ -86,8 +86,8 @@ public class Notebook : MonoBehaviour
             wordsList.parent.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, m_rectTransform.rect.height);
             wordsList.hide(false, null);
 
-            obj = Instantiate(m_theme);
-            Theme theme = obj.GetComponent<Theme>();
+            GameObject themeObject = Instantiate(m_theme);
+            Theme theme = themeObject.GetComponent<Theme>();
             theme.setup(node, wordsList, selected);
 
             theme.rectTransform.SetParent(m_content);
@@ -125,9 +125,9 @@ public class Notebook : MonoBehaviour
         m_themes[0].list.addWord(word);
     }
 
-    void unhideTheme(Theme t)
+    void unhideTheme(Theme theme)
     {
-        t.active = true;
+        theme.active = true;
         reorganize();
     }
 

@@ -79,7 +79,7 @@ public class NotificationsManager : MonoBehaviour
             {
                 Button btn = notification.GetComponent<Button>();
                 btn.interactable = true;
-                string link = ((string)regExpFeature[i].parameters[0]);
+                string link = (string)regExpFeature[i].parameters[0];
                 // Each link feature adds a listener that opens its URL, so several links all open
                 // on one click.
                 btn.onClick.AddListener(() =>

@@ -83,11 +83,11 @@ public class RenviTecTextUpdater : MonoBehaviour
            text += "<size=12>\n\n" + Timeline.instance.getDate() + "</size>";
         }
 
-        Vector2 size;
+        Vector2 delta;
         TextUpdater.AnchorType anchorType;
-        RectTransform messageRectTransform = m_creator.createMessageOfType(null, area.content, "message", tiles, text, out size, out anchorType);
+        RectTransform messageRectTransform = m_creator.createMessageOfType(null, area.content, "message", tiles, text, out delta, out anchorType);
 
         // Only PNJ messages set the flag passed as the fourth argument.
-        area.addMessage(messageRectTransform, anchorType, size, from == From.PNJ, regExpFeature, callback);
+        area.addMessage(messageRectTransform, anchorType, delta, from == From.PNJ, regExpFeature, callback);
     }
 }

@@ -104,7 +104,7 @@ public class SearchEngine : MonoBehaviour
         for (int i = 0; i < _punchlines.Length; i++)
         {
             // Compares references, so an equal but different instance is not found.
-            if ((object)_punchlines[i] == (object)punchline)
+            if (_punchlines[i] == punchline)
                 return i;
         }
         return -1;

@@ -57,7 +57,7 @@ public class Simulation : MonoBehaviour
         if (nextPlayer == PlayerToAffect.Both)
             return true;
         // A switch is needed unless the next chooser is the player whose turn it is.
-        return !(((nextPlayer == PlayerToAffect.Player01 && GameManager.instance.isFirstPlayerTurn()) || (nextPlayer == PlayerToAffect.Player02 && !GameManager.instance.isFirstPlayerTurn())));
+        return !((nextPlayer == PlayerToAffect.Player01 && GameManager.instance.isFirstPlayerTurn()) || (nextPlayer == PlayerToAffect.Player02 && !GameManager.instance.isFirstPlayerTurn()));
     }
 
     public PlayerToAffect launchSimulation(Punchline startPunchline)
@@ -66,11 +66,11 @@ public class Simulation : MonoBehaviour
 
         // Snapshots of tags, ban tags and counters; the simulated effects below change the live
         // state, which is put back after the loop.
-        List<string> hypothesisOnPlayerOneTag = new List<string>(GameManager.instance.player01.tags);
-        List<string> hypothesisOnPlayerTwoTag = new List<string>(GameManager.instance.player02.tags);
-        List<string> hypothesisOnBanTag = new List<string>(SearchEngine.instance.banTags);
-        Dictionary<string, CounterBehavior> hypothesisOnCounters = new Dictionary<string, CounterBehavior>();
-        CountersManager.instance.copyCountersTo(hypothesisOnCounters);
+        List<string> savedPlayerOneTags = new List<string>(GameManager.instance.player01.tags);
+        List<string> savedPlayerTwoTags = new List<string>(GameManager.instance.player02.tags);
+        List<string> savedBanTags = new List<string>(SearchEngine.instance.banTags);
+        Dictionary<string, CounterBehavior> savedCounters = new Dictionary<string, CounterBehavior>();
+        CountersManager.instance.copyCountersTo(savedCounters);
 
         Punchline[] newPunchlines = SearchEngine.instance.nextTurn(startPunchline);
         // Follows a chain only while it is one neutral line, for at most _maxIterations steps,
@@ -81,10 +81,10 @@ public class Simulation : MonoBehaviour
         }
         _on = false;
 
-        GameManager.instance.player01.copyTagsFrom(hypothesisOnPlayerOneTag);
-        GameManager.instance.player02.copyTagsFrom(hypothesisOnPlayerTwoTag);
-        SearchEngine.instance.copyBanTagsFrom(hypothesisOnBanTag);
-        CountersManager.instance.copyCountersFrom(hypothesisOnCounters);
+        GameManager.instance.player01.copyTagsFrom(savedPlayerOneTags);
+        GameManager.instance.player02.copyTagsFrom(savedPlayerTwoTags);
+        SearchEngine.instance.copyBanTagsFrom(savedBanTags);
+        CountersManager.instance.copyCountersFrom(savedCounters);
 
         // When no line is left, both players are affected and the game is flagged as having only
         // neutral lines left.

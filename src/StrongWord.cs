@@ -34,10 +34,10 @@ public class StrongWord : MonoBehaviour
 
         setState(States.Normal);
 
-        Transform tmp = m_rectTransform.FindChild("new");
-        if(tmp != null)
+        Transform child = m_rectTransform.FindChild("new");
+        if(child != null)
         {
-            m_new = tmp.GetComponent<ReceiverColorTo>();
+            m_new = child.GetComponent<ReceiverColorTo>();
         }
     }
 

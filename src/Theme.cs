@@ -126,14 +126,14 @@ public class Theme : StrongWord
     public void removeUnread()
     {
         // Clamped at zero so extra removals never show negative counts.
-        int n = int.Parse(m_numberUnread.text) - 1;
-        if(n < 0)
+        int unreadCount = int.Parse(m_numberUnread.text) - 1;
+        if(unreadCount < 0)
         {
-            n = 0;
+            unreadCount = 0;
         }
-        m_numberUnread.text = n.ToString();
+        m_numberUnread.text = unreadCount.ToString();
 
-        if(n == 0)
+        if(unreadCount == 0)
         {
             m_unread.alpha = 0;
         }

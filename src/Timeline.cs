@@ -202,15 +202,13 @@ public class Timeline : MonoBehaviour
     /// <returns>Iterator.</returns>
     private IEnumerator changeAnimation()
     {
-        Color c = m_textColor;
-
         // Blink the text in a color.
-        int number = 6;
+        int blinkSteps = 6;
         // Six steps alternate the flash color and the original color, ending on the original after
         // about 1.8 seconds.
-        for(int i = 0; i < number; ++i)
+        for(int i = 0; i < blinkSteps; ++i)
         {
-            m_text.color = i % 2 == 0 ? m_animationColor : c;
+            m_text.color = i % 2 == 0 ? m_animationColor : m_textColor;
             yield return new WaitForSeconds(0.3f);
         }
     }
