@@ -117,9 +117,7 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
 
-        public GameObject(string name) : this(name, true) { }
-
-        internal GameObject(string name, bool register)
+        public GameObject(string name)
         {
             this.name = name;
             m_transform = new RectTransform();
@@ -495,7 +493,7 @@ namespace UnityEngine
 
         static GameObject cloneTree(GameObject original, Transform parent, Dictionary<Object, Object> map)
         {
-            GameObject copy = new GameObject(original.name, true);
+            GameObject copy = new GameObject(original.name);
             copy.m_activeSelf = original.activeSelf;
             copy.tag = original.tag;
             map[original] = copy;
